@@ -1,0 +1,6 @@
+namespace CommonLibrary.NetWork.Http
+{
+    public class SimpleHttpClient
+    {
+    }
+}

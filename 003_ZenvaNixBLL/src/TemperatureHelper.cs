@@ -1,0 +1,18 @@
+namespace ZenvaNix.BLL
+{
+    /// <summary>
+    /// 返回前台的读取温度Json，从这到DAL
+    /// </summary>
+    public class TemperatureHelper
+    {
+        /// <summary>
+        /// Passes the PC id list straight through to the service query; no filtering, caching or
+        /// validation happens at this layer.
+        /// </summary>
+        public static ZenvaNix.MainVersionService.QueryTemperature.Temperaturerep QueryTemperature(string[] pcidlist)
+        {
+            ZenvaNix.MainVersionService.QueryTemperature.Temperaturerep temperaturerep = ZenvaNix.MainVersionService.QueryTemperature.QueryTemp(pcidlist);
+            return temperaturerep;
+        }
+    }
+}

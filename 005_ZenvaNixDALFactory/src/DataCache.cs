@@ -1,0 +1,23 @@
+using System;using System.Web;using System.Web.Caching;
+namespace ZenvaNix.DALFactory
+{
+	/// <summary>
+	/// This is a thin wrapper over the process-wide HttpRuntime cache, which is shared by all
+	/// requests in the application.
+	/// </summary>
+	public class DataCache
+	{
+		#region (公用)读取当前进程应用程序缓存
+		public static object GetCache(string CacheKey)
+		{Cache objCache=HttpRuntime.Cache;return objCache[CacheKey];}
+		#endregion
+
+		#region (公用)设置当前进程应用程序缓存
+		/// <summary>
+		/// Insert replaces any entry with the same key and sets no expiration.
+		/// </summary>
+		public static void SetCache(string CacheKey, object objObject)
+		{Cache objCache=HttpRuntime.Cache;objCache.Insert(CacheKey,objObject);}
+		#endregion
+	}
+}

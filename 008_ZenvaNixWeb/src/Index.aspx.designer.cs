@@ -1,0 +1,7 @@
+namespace ZenvaNix.Web
+{
+    public partial class Index
+    {
+        protected global::System.Web.UI.WebControls.HyperLink hlDownload;
+    }
+}
