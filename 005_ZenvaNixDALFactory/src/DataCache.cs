@@ -5,7 +5,7 @@ namespace ZenvaNix.DALFactory
 	/// This is a thin wrapper over the process-wide HttpRuntime cache, which is shared by all
 	/// requests in the application.
 	/// </summary>
-	public class DataCache
+	internal class DataCache
 	{
 		#region (公用)读取当前进程应用程序缓存
 		public static object GetCache(string CacheKey)
