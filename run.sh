@@ -3,7 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-NUGET_PACKAGES=${NUGET_PACKAGES:-$HOME/.nuget/packages}
 
 build() {
     dotnet build ZenvaNix.sln -nologo -v q -clp:ErrorsOnly
@@ -15,8 +14,7 @@ case "${1:-}" in
         ;;
     test)
         build
-        mono "$NUGET_PACKAGES/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-            tests/ZenvaNix.Tests/bin/Debug/net48/ZenvaNix.Tests.dll
+        mono tests/ZenvaNix.Tests/bin/Debug/net48/xunit.console.exe tests/ZenvaNix.Tests/bin/Debug/net48/ZenvaNix.Tests.dll -appdomains denied
         ;;
     *)
         echo "usage: $0 build|test" >&2

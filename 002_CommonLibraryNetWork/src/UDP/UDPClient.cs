@@ -176,8 +176,10 @@ namespace CommonLibrary.NetWork.UDP
             uint SIO_UDP_CONNRESET = IOC_IN | IOC_VENDOR | 12;
 
             // Turns off connection-reset reporting on this UDP socket, so an ICMP port-unreachable
-            // reply does not make later receives fail.
-            _Socket.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
+            // reply does not make later receives fail. Only Windows has this control; other systems
+            // do not report it on an unconnected socket.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                _Socket.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
 
             _Socket.SendTimeout = 2000;
             _Socket.ReceiveTimeout = 2000;

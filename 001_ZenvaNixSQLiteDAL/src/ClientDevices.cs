@@ -1,0 +1,104 @@
+namespace ZenvaNix.SQLiteDAL
+{
+	using System;
+	using System.Text;
+	using System.Data;
+	using System.Data.SQLite;
+
+	using ZenvaNix.IDAL;
+	using ZenvaNix.DBUtility;
+
+	/// <summary>
+	/// 数据访问类:ClientDevices
+	/// </summary>
+	public class ClientDevices:IClientDevices
+	{
+		public ClientDevices()
+		{}
+
+		public int GetMaxId()
+		{
+			return DALHelper.GetMaxId("ClientDevices", "ClientDeviceID");
+		}
+
+		public bool Exists(int ClientDeviceID)
+		{
+			return DALHelper.Exists("ClientDevices", "ClientDeviceID=@ClientDeviceID", new SQLiteParameter("@ClientDeviceID", DbType.Int32) { Value = ClientDeviceID });
+		}
+
+		public int Add(ZenvaNix.Model.ClientDevices model)
+		{
+			StringBuilder strSql = new StringBuilder();
+			strSql.Append("insert into ClientDevices(ClientID,DeviceID,DriverState,UpdateTime)");
+			strSql.Append(" values (@ClientID,@DeviceID,@DriverState,@UpdateTime)");
+			return DALHelper.Insert(strSql.ToString(), Parameters(model));
+		}
+
+		public bool Update(ZenvaNix.Model.ClientDevices model)
+		{
+			StringBuilder strSql = new StringBuilder();
+			strSql.Append("update ClientDevices set ClientID=@ClientID,DeviceID=@DeviceID,DriverState=@DriverState,UpdateTime=@UpdateTime");
+			strSql.Append(" where ClientDeviceID=@ClientDeviceID");
+			return DALHelper.Execute(strSql.ToString(), Parameters(model));
+		}
+
+		public bool Delete(int ClientDeviceID)
+		{
+			return DALHelper.Execute("delete from ClientDevices where ClientDeviceID=@ClientDeviceID", new SQLiteParameter("@ClientDeviceID", DbType.Int32) { Value = ClientDeviceID });
+		}
+
+		public bool DeleteList(string ClientDeviceIDlist)
+		{
+			return DALHelper.DeleteList("ClientDevices", "ClientDeviceID", ClientDeviceIDlist);
+		}
+
+		public ZenvaNix.Model.ClientDevices GetModel(int ClientDeviceID)
+		{
+			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from ClientDevices where ClientDeviceID=@ClientDeviceID",
+				new SQLiteParameter("@ClientDeviceID", DbType.Int32) { Value = ClientDeviceID });
+			if (ds.Tables[0].Rows.Count == 0)
+			{
+				return null;
+			}
+			DataRow row = ds.Tables[0].Rows[0];
+			ZenvaNix.Model.ClientDevices model = new ZenvaNix.Model.ClientDevices();
+			model.ClientDeviceID = int.Parse(row["ClientDeviceID"].ToString());
+			model.ClientID = int.Parse(row["ClientID"].ToString());
+			model.DeviceID = int.Parse(row["DeviceID"].ToString());
+			model.DriverState = int.Parse(row["DriverState"].ToString());
+			model.UpdateTime = int.Parse(row["UpdateTime"].ToString());
+			return model;
+		}
+
+		public DataSet GetList(string strWhere)
+		{
+			return DALHelper.GetList("ClientDevices", strWhere, "ClientDeviceID");
+		}
+
+		public int GetRecordCount(string strWhere)
+		{
+			return DALHelper.GetRecordCount("ClientDevices", strWhere);
+		}
+
+		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
+		{
+			return DALHelper.GetListByPage("ClientDevices", "ClientDeviceID", strWhere, orderby, startIndex, endIndex);
+		}
+
+		private static SQLiteParameter[] Parameters(ZenvaNix.Model.ClientDevices model)
+		{
+			SQLiteParameter[] parameters = {
+					new SQLiteParameter("@ClientID", DbType.Int32),
+					new SQLiteParameter("@DeviceID", DbType.Int32),
+					new SQLiteParameter("@DriverState", DbType.Int32),
+					new SQLiteParameter("@UpdateTime", DbType.Int32),
+					new SQLiteParameter("@ClientDeviceID", DbType.Int32)};
+			parameters[0].Value = model.ClientID;
+			parameters[1].Value = model.DeviceID;
+			parameters[2].Value = model.DriverState;
+			parameters[3].Value = model.UpdateTime;
+			parameters[4].Value = model.ClientDeviceID;
+			return parameters;
+		}
+	}
+}
