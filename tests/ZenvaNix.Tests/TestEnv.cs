@@ -73,8 +73,8 @@ namespace ZenvaNix.Tests
         {
             string[,] settings = {
                 { "DAL", "ZenvaNix.SQLiteDAL" }, { "ClientinfoDB", DbPath }, { "ModelCache", "10" }, { "SiteRoot", SiteRoot },
-                { "httpUrl", "http://127.0.0.1:" + SitePort + "/" }, { "DefaultImage", "images/default.png" }, { "SoftwareFile", "/soft" },
-                { "SoftImages", "/images/soft" }, { "ClientDownloadUrl", "http://127.0.0.1:" + SitePort + "/soft/client.exe" },
+                { "httpUrl", "http://127.0.0.1:" + SitePort + "/" }, { "DefaultImage", "images/default.png" }, { "SoftwareFile", "soft" },
+                { "SoftImages", "images/soft" }, { "ClientDownloadUrl", "http://127.0.0.1:" + SitePort + "/soft/client.exe" },
                 { "RemoteIP", "127.0.0.1" }, { "RemotePort", HostPort.ToString() }, { "SoftCatListMax", "20" },
                 { "TempWarnCpu", "70" }, { "TempWarnMainBoard", "60" }, { "TempWarnHardDisk", "55" }, { "TempWarnGraphCard", "80" } };
             StringBuilder xml = new StringBuilder("<appSettings timestamp=\"201401010000\">");
