@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Xunit;
 using ZenvaNix.Common.DEncrypt;
 using ZenvaNix.Model;
@@ -11,8 +12,15 @@ namespace ZenvaNix.Tests
     /// <summary>
     /// W1-W11: 经 HTTP 使用由启动命令运行的站点，数据由测试经 BLL 写入同一数据库
     /// </summary>
-    public class SiteTests : IClassFixture<SiteFixture>
+    public class SiteTests : IClassFixture<SiteFixture>, IClassFixture<HostFixture>
     {
+        private readonly HostFixture host;
+
+        public SiteTests(SiteFixture site, HostFixture host)
+        {
+            this.host = host;
+        }
+
         private const string Soft = "ctl00$ctl00$cphMain$snmcData$";
         private const string Driver = "ctl00$ctl00$cphMain$dnmcData$";
 
@@ -73,7 +81,8 @@ namespace ZenvaNix.Tests
         public void DeletingCheckedDepartmentsMovesTheirTerminalsToDepartmentZero()
         {
             BLL.Department department = new BLL.Department();
-            for (int i = 0; i < 10; i++)
+            // 至少两页，且 a、b 在同一页
+            while (department.GetRecordCount("") < 10 || department.GetRecordCount("") % 10 == 9)
             {
                 department.Add(new Department { DptName = "web-dpt-fill" });
             }
@@ -86,9 +95,9 @@ namespace ZenvaNix.Tests
             string page = browser.Get("DepartmentManage.aspx");
             int count = int.Parse(Regex.Match(page, "共 (\\d+) 条").Groups[1].Value);
             Assert.Equal(department.GetRecordCount(""), count);
-            string lastPage = ((count + 9) / 10).ToString();
-            page = browser.Post("DepartmentManage.aspx", page, Fields("__EVENTARGUMENT", lastPage), Soft + "AspNetPager1");
-            Assert.Contains("<span class=\"current\">" + lastPage + "</span>", page);
+            string pageOfA = ((department.GetRecordCount("DptID<=" + a) + 9) / 10).ToString();
+            page = browser.Post("DepartmentManage.aspx", page, Fields("__EVENTARGUMENT", pageOfA), Soft + "AspNetPager1");
+            Assert.Contains("<span class=\"current\">" + pageOfA + "</span>", page);
 
             page = browser.Post("DepartmentManage.aspx", page, Fields(Browser.CheckBoxFor(page, "htxtDptID", a), "on",
                 Browser.CheckBoxFor(page, "htxtDptID", b), "on"), Soft + "lbtnDelCheckedTop");
@@ -175,6 +184,13 @@ namespace ZenvaNix.Tests
             Assert.False(categories.Exists(x));
             Assert.False(categories.Exists(y));
             Assert.Empty(links.GetModelList("SoftID=" + softId));
+
+            // 目录重新发布，主机收到的通知带同一版本号
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(TestEnv.SiteRoot, "xml", "softdata.xml"));
+            Assert.Null(xml.SelectSingleNode("//SoftCategoryItem[@catid='" + x + "']"));
+            host.WaitFor("notice server=1 version=" + xml.DocumentElement.GetAttribute("nLastUpdate")
+                + " url=http://127.0.0.1:" + TestEnv.SitePort + "/xml/softdata.xml");
         }
 
         [Fact]

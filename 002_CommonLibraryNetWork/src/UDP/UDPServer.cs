@@ -146,7 +146,8 @@ namespace CommonLibrary.NetWork.UDP
                 if (_LocalEndPointList[i].AddressFamily != AddressFamily.InterNetworkV6)
                 {
                     Socket s = new Socket(_LocalEndPointList[i].AddressFamily, SocketType.Dgram, ProtocolType.Udp);
-                    s.IOControl(-1744830452, new Byte[] { Convert.ToByte(false) }, null);
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) //SIO_UDP_CONNRESET 只有 Windows 支持
+                        s.IOControl(-1744830452, new Byte[] { Convert.ToByte(false) }, null);
                     s.SendTimeout = _SendTimeout;
                     s.ReceiveBufferSize = 1024 * 64;
                     s.ReceiveTimeout = _ReceiveTimeout;
@@ -173,12 +174,13 @@ namespace CommonLibrary.NetWork.UDP
                 _LocalSocket = _SocketList[0];
             }
 
+            //常驻循环用独立线程，不占用线程池（接收完成回调需要线程池）
             for (int i = 0; i < _WorkThreadCount; i++)
             {
-                ThreadPool.QueueUserWorkItem(DealDataThread, null);
+                new Thread(DealDataThread) { IsBackground = true }.Start();
             }
 
-            ThreadPool.QueueUserWorkItem(PacketCombScanThread, null);
+            new Thread(PacketCombScanThread) { IsBackground = true }.Start();
         }
 
         /// <summary>
@@ -310,7 +312,7 @@ namespace CommonLibrary.NetWork.UDP
         /// </summary>
         private void Init()
         {
-            IPAddress[] ips = Dns.GetHostAddresses(Dns.GetHostName());
+            IPAddress[] ips = { IPAddress.Any }; //监听全部网卡，含 127.0.0.1
             _LocalEndPointList = new IPEndPoint[ips.Length * _LocalPortList.Length];
             _SocketList = new List<Socket>();
 
