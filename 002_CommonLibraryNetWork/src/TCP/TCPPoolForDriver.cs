@@ -25,7 +25,7 @@ namespace CommonLibrary.NetWork.TCP
         /// <param name="poolSize">连接池大小</param>
         /// <param name="serverIP">目标服务器IP</param>
         /// <param name="serverPort">目标服务器端口</param>
-        private TCPPoolForDriver(int maxConnSize, int poolSize, string serverIP, int serverPort)
+        public TCPPoolForDriver(int maxConnSize, int poolSize, string serverIP, int serverPort)
         {
             _TcpPool = new TcpPool(serverIP, serverPort);
             _TcpPool.MaxConnSize = 10;

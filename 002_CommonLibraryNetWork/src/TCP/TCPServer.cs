@@ -343,13 +343,16 @@ namespace CommonLibrary.NetWork.TCP
 
         protected void EnQueue(SocketAsyncToken args)
         {
-            if (_TokenQueue != null && _TokenQueue.Count < NetWorkConst.TCP_MAX_CONNCTION)
+            lock (this) //释放时关闭连接的回调也会放回令牌，与 Disposing 互斥
             {
-                _TokenQueue.Enqueue(args);
-            }
-            else
-            {
-                args.Clear();
+                if (_TokenQueue != null && _TokenQueue.Count < NetWorkConst.TCP_MAX_CONNCTION)
+                {
+                    _TokenQueue.Enqueue(args);
+                }
+                else
+                {
+                    args.Clear();
+                }
             }
         }
 
@@ -401,23 +404,26 @@ namespace CommonLibrary.NetWork.TCP
                     _TcpSocket.Close();
                     _TcpSocket = null;
                 }
-                for (int i = 0; i < _SocketList.Count; i++)
+                //关闭连接时接收回调会从列表中移除它，所以遍历副本
+                foreach (Socket socket in new List<Socket>(_SocketList))
                 {
-                    if (_SocketList[i] != null)
+                    if (socket != null)
                     {
-                        _SocketList[i].Close();
-                        _SocketList[i] = null;
+                        socket.Close();
                     }
                 }
                 _SocketList.Clear();
-                while (_TokenQueue.Count > 0)
+                lock (this)
                 {
-                    SocketAsyncToken token = _TokenQueue.Dequeue();
-                    token.Clear();
-                    token = null;
+                    while (_TokenQueue.Count > 0)
+                    {
+                        SocketAsyncToken token = _TokenQueue.Dequeue();
+                        token.Clear();
+                        token = null;
+                    }
+                    _TokenQueue.Clear();
+                    _TokenQueue = null;
                 }
-                _TokenQueue.Clear();
-                _TokenQueue = null;
                 GC.Collect(0, GCCollectionMode.Forced);
             }
         }

@@ -53,8 +53,12 @@ namespace CommonLibrary.NetWork.TCP
         {
             _Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
-            //自动保持Socket长连接
-            _Socket.IOControl(IOControlCode.KeepAliveValues, BitConverter.GetBytes(NetWorkConst.TCP_AUTO_KEEP_LIVE_TIME), null);
+            //自动保持Socket长连接：tcp_keepalive 结构（开启、空闲时间、探测间隔，各4字节）
+            byte[] keepAlive = new byte[12];
+            BitConverter.GetBytes(1).CopyTo(keepAlive, 0);
+            BitConverter.GetBytes(NetWorkConst.TCP_AUTO_KEEP_LIVE_TIME).CopyTo(keepAlive, 4);
+            BitConverter.GetBytes(NetWorkConst.TCP_AUTO_KEEP_LIVE_TIME).CopyTo(keepAlive, 8);
+            _Socket.IOControl(IOControlCode.KeepAliveValues, keepAlive, null);
 
             //关闭Nagle's 算法
             _Socket.NoDelay = true;

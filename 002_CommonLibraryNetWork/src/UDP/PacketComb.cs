@@ -68,6 +68,10 @@ namespace CommonLibrary.NetWork.UDP
 
             Byte m = (Byte)(1 << packetIndex);
             _CombMapping |= m;
+
+            //先到的不一定是第一个分包，数据移到它的位置
+            Buffer.BlockCopy(data.RecvData, data.RecvDataOffset,
+                data.RecvData, data.RecvDataOffset + packetIndex * (NetWorkConst.UDP_MTU - NetWorkConst.UDP_HEAD_SIZE), data.RecvDataLength);
         }
 
         /// <summary>

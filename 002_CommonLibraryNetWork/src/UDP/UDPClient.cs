@@ -102,7 +102,7 @@ namespace CommonLibrary.NetWork.UDP
                     nd.PacketNumber = head.PacketNumber;
 
                     //Is Use CRC?
-                    bool useCrc = head.GetSignsSet((int)SignsBitEnum.SIGN2).Equals(1) ? true : false;
+                    bool useCrc = head.GetSignsSet((int)SignsBitEnum.SIGN2) == 1;
                     if (useCrc)
                     {
                         //CRC

@@ -519,7 +519,12 @@ namespace CommonLibrary.NetWork.UDP
                     if (isCRC)
                     {
                         uint crc = head.CrcValue;
-                        CRCToolV2.Decrypt(nData.RecvData, NetWorkConst.UDP_HEAD_SIZE, nData.RecvDataLength - NetWorkConst.UDP_HEAD_SIZE, crc);
+                        if (!CRCToolV2.Decrypt(nData.RecvData, NetWorkConst.UDP_HEAD_SIZE, nData.RecvDataLength - NetWorkConst.UDP_HEAD_SIZE, crc))
+                        {
+                            Interlocked.Increment(ref _UDPRunInfo.ErrorCount);
+                            RecycleSocketAsyncEventArgs(asyncEvent);
+                            return;
+                        }
                     }
 
                     nData.RecvDataOffset = NetWorkConst.UDP_HEAD_SIZE;
@@ -536,15 +541,23 @@ namespace CommonLibrary.NetWork.UDP
                         if (TryGetPacketComb(head.PacketNumber, out psEntity))
                         {
                             psEntity.AppendPacket(head.SegmentID, nData);
+                            //在锁内判断是否补齐并移出，并发接收时只由补齐的那个分包提交一次
+                            bool isComplete = psEntity.IsComplete;
+                            if (isComplete)
+                            {
+                                _PacketCombPool.Remove(head.PacketNumber);
+                            }
                             Monitor.Exit(_PacketCombPool);
 
-                            if (psEntity.IsComplete)
+                            if (isComplete)
                             {
                                 lock (_DataQueue)
                                 {
                                     if (_DataQueue.Count < _QueueMaxCount)
                                     {
                                         asyncEvent.UserToken = psEntity.Data;
+                                        //缓冲区随数据一起换成组合包的，回收后再接收时两者一致
+                                        asyncEvent.SetBuffer(psEntity.Data.RecvData, 0, psEntity.Data.RecvData.Length);
                                         _DataQueue.Enqueue(asyncEvent);
                                     }
                                     else
@@ -553,10 +566,6 @@ namespace CommonLibrary.NetWork.UDP
                                         RecycleSocketAsyncEventArgs(asyncEvent);
                                     }
                                 }
-
-                                Monitor.Enter(_PacketCombPool);
-                                _PacketCombPool.Remove(head.PacketNumber);
-                                Monitor.Exit(_PacketCombPool);
                             }
                             else
                             { 
