@@ -12,20 +12,11 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:Authorize
 	/// </summary>
-	public class Authorize:IAuthorize
+	public class Authorize:TableDAL, IAuthorize
 	{
 		public Authorize()
+			: base("Authorize", "ID", "ID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("Authorize", "ID");
-		}
-
-		public bool Exists(int ID)
-		{
-			return DALHelper.Exists("Authorize", "ID=@ID", new SQLiteParameter("@ID", DbType.Int32) { Value = ID });
-		}
 
 		public int Add(ZenvaNix.Model.Authorize model)
 		{
@@ -43,36 +34,10 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute(strSql.ToString(), Parameters(model));
 		}
 
-		public bool Delete(int ID)
-		{
-			return DALHelper.Execute("delete from Authorize where ID=@ID", new SQLiteParameter("@ID", DbType.Int32) { Value = ID });
-		}
-
-		public bool DeleteList(string IDlist)
-		{
-			return DALHelper.DeleteList("Authorize", "ID", IDlist);
-		}
-
 		public ZenvaNix.Model.Authorize GetModel(int ID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from Authorize where ID=@ID",
-				new SQLiteParameter("@ID", DbType.Int32) { Value = ID });
-			return ds.Tables[0].Rows.Count > 0 ? DataRowToModel(ds.Tables[0].Rows[0]) : null;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("Authorize", strWhere, "ID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("Authorize", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("Authorize", "ID", strWhere, orderby, startIndex, endIndex);
+			DataRow row = GetRow(ID);
+			return row == null ? null : DataRowToModel(row);
 		}
 
 		/// <summary>

@@ -11,20 +11,11 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:ClientDevices
 	/// </summary>
-	public class ClientDevices:IClientDevices
+	public class ClientDevices:TableDAL, IClientDevices
 	{
 		public ClientDevices()
+			: base("ClientDevices", "ClientDeviceID", "ClientDeviceID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("ClientDevices", "ClientDeviceID");
-		}
-
-		public bool Exists(int ClientDeviceID)
-		{
-			return DALHelper.Exists("ClientDevices", "ClientDeviceID=@ClientDeviceID", new SQLiteParameter("@ClientDeviceID", DbType.Int32) { Value = ClientDeviceID });
-		}
 
 		public int Add(ZenvaNix.Model.ClientDevices model)
 		{
@@ -42,25 +33,13 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute(strSql.ToString(), Parameters(model));
 		}
 
-		public bool Delete(int ClientDeviceID)
-		{
-			return DALHelper.Execute("delete from ClientDevices where ClientDeviceID=@ClientDeviceID", new SQLiteParameter("@ClientDeviceID", DbType.Int32) { Value = ClientDeviceID });
-		}
-
-		public bool DeleteList(string ClientDeviceIDlist)
-		{
-			return DALHelper.DeleteList("ClientDevices", "ClientDeviceID", ClientDeviceIDlist);
-		}
-
 		public ZenvaNix.Model.ClientDevices GetModel(int ClientDeviceID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from ClientDevices where ClientDeviceID=@ClientDeviceID",
-				new SQLiteParameter("@ClientDeviceID", DbType.Int32) { Value = ClientDeviceID });
-			if (ds.Tables[0].Rows.Count == 0)
+			DataRow row = GetRow(ClientDeviceID);
+			if (row == null)
 			{
 				return null;
 			}
-			DataRow row = ds.Tables[0].Rows[0];
 			ZenvaNix.Model.ClientDevices model = new ZenvaNix.Model.ClientDevices();
 			model.ClientDeviceID = int.Parse(row["ClientDeviceID"].ToString());
 			model.ClientID = int.Parse(row["ClientID"].ToString());
@@ -68,21 +47,6 @@ namespace ZenvaNix.SQLiteDAL
 			model.DriverState = int.Parse(row["DriverState"].ToString());
 			model.UpdateTime = int.Parse(row["UpdateTime"].ToString());
 			return model;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("ClientDevices", strWhere, "ClientDeviceID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("ClientDevices", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("ClientDevices", "ClientDeviceID", strWhere, orderby, startIndex, endIndex);
 		}
 
 		private static SQLiteParameter[] Parameters(ZenvaNix.Model.ClientDevices model)

@@ -9,7 +9,7 @@ namespace ZenvaNix.SQLiteDAL
 	using ZenvaNix.DBUtility;
 
 	/// <summary>
-	/// 各数据访问类共用的语句：列表、计数、最大ID、分页、ID列表
+	/// 各数据访问类共用的语句：条件、执行、插入、分页、ID列表、排序移动
 	/// </summary>
 	internal static class DALHelper
 	{
@@ -29,18 +29,6 @@ namespace ZenvaNix.SQLiteDAL
 			return " WHERE " + strWhere + " ";
 		}
 
-		public static int GetMaxId(string table, string key)
-		{
-			object obj = DbHelperSQLite.GetSingle(DbHelperSQLite.connectionStringClientinfo, "select max(" + key + ")+1 from " + table);
-			return obj == null ? 1 : Convert.ToInt32(obj);
-		}
-
-		public static bool Exists(string table, string strWhere, params SQLiteParameter[] parameters)
-		{
-			object obj = DbHelperSQLite.GetSingle(DbHelperSQLite.connectionStringClientinfo, "select count(1) from " + table + Where(strWhere), parameters);
-			return obj != null && Convert.ToInt32(obj) > 0;
-		}
-
 		public static bool Execute(string sql, params SQLiteParameter[] parameters)
 		{
 			return DbHelperSQLite.ExecuteSql(DbHelperSQLite.connectionStringClientinfo, sql, parameters) > 0;
@@ -53,38 +41,6 @@ namespace ZenvaNix.SQLiteDAL
 		{
 			object obj = DbHelperSQLite.GetSingle(DbHelperSQLite.connectionStringClientinfo, sql + ";select last_insert_rowid();", parameters);
 			return obj == null ? 0 : Convert.ToInt32(obj);
-		}
-
-		public static DataSet GetList(string table, string strWhere, string orderby)
-		{
-			return DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * FROM " + table + Where(strWhere) + " order by " + orderby);
-		}
-
-		public static int GetRecordCount(string table, string strWhere)
-		{
-			object obj = DbHelperSQLite.GetSingle(DbHelperSQLite.connectionStringClientinfo, "select count(1) FROM " + table + Where(strWhere));
-			return obj == null ? 0 : Convert.ToInt32(obj);
-		}
-
-		/// <summary>
-		/// 按行号取 startIndex 到 endIndex 的记录（从1起，含两端）
-		/// </summary>
-		public static DataSet GetListByPage(string table, string key, string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			StringBuilder strSql = new StringBuilder();
-			strSql.Append("SELECT * FROM ( ");
-			strSql.Append(" SELECT ROW_NUMBER() OVER (");
-			strSql.Append(string.IsNullOrEmpty(orderby) || orderby.Trim().Length == 0 ? "order by T." + key + " desc" : "order by T." + orderby);
-			strSql.Append(")AS Row, T.*  from " + table + " T ");
-			strSql.Append(Where(strWhere));
-			strSql.Append(" ) TT");
-			strSql.Append(" WHERE TT.Row between @startIndex and @endIndex");
-			SQLiteParameter[] parameters = {
-					new SQLiteParameter("@startIndex", DbType.Int32),
-					new SQLiteParameter("@endIndex", DbType.Int32)};
-			parameters[0].Value = startIndex;
-			parameters[1].Value = endIndex;
-			return DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, strSql.ToString(), parameters);
 		}
 
 		/// <summary>

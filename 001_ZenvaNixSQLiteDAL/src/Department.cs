@@ -12,20 +12,11 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:Department
 	/// </summary>
-	public class Department:IDepartment
+	public class Department:TableDAL, IDepartment
 	{
 		public Department()
+			: base("Department", "DptID", "DptID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("Department", "DptID");
-		}
-
-		public bool Exists(int DptID)
-		{
-			return DALHelper.Exists("Department", "DptID=@DptID", new SQLiteParameter("@DptID", DbType.Int32) { Value = DptID });
-		}
 
 		public int Add(ZenvaNix.Model.Department model)
 		{
@@ -47,37 +38,10 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute("update Department set DptName=@DptName where DptID=@DptID", parameters);
 		}
 
-		public bool Delete(int DptID)
-		{
-			return DALHelper.Execute("delete from Department where DptID=@DptID", new SQLiteParameter("@DptID", DbType.Int32) { Value = DptID });
-		}
-
-		public bool DeleteList(string DptIDlist)
-		{
-			return DALHelper.DeleteList("Department", "DptID", DptIDlist);
-		}
-
 		public ZenvaNix.Model.Department GetModel(int DptID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select DptID,DptName from Department where DptID=@DptID",
-				new SQLiteParameter("@DptID", DbType.Int32) { Value = DptID });
-			List<ZenvaNix.Model.Department> list = ModelMap(ds.Tables[0]);
-			return list.Count > 0 ? list[0] : null;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("Department", strWhere, "DptID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("Department", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("Department", "DptID", strWhere, orderby, startIndex, endIndex);
+			DataRow row = GetRow(DptID);
+			return row == null ? null : ModelMap(row.Table)[0];
 		}
 
 		public List<ZenvaNix.Model.Department> GetListPager(int PageSize, int PageIndex, string strWhere, out int totalCount)

@@ -11,20 +11,11 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:Devices
 	/// </summary>
-	public class Devices:IDevices
+	public class Devices:TableDAL, IDevices
 	{
 		public Devices()
+			: base("Devices", "DeviceID", "DeviceID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("Devices", "DeviceID");
-		}
-
-		public bool Exists(int DeviceID)
-		{
-			return DALHelper.Exists("Devices", "DeviceID=@DeviceID", new SQLiteParameter("@DeviceID", DbType.Int32) { Value = DeviceID });
-		}
 
 		public int Add(ZenvaNix.Model.Devices model)
 		{
@@ -42,25 +33,13 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute(strSql.ToString(), Parameters(model));
 		}
 
-		public bool Delete(int DeviceID)
-		{
-			return DALHelper.Execute("delete from Devices where DeviceID=@DeviceID", new SQLiteParameter("@DeviceID", DbType.Int32) { Value = DeviceID });
-		}
-
-		public bool DeleteList(string DeviceIDlist)
-		{
-			return DALHelper.DeleteList("Devices", "DeviceID", DeviceIDlist);
-		}
-
 		public ZenvaNix.Model.Devices GetModel(int DeviceID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from Devices where DeviceID=@DeviceID",
-				new SQLiteParameter("@DeviceID", DbType.Int32) { Value = DeviceID });
-			if (ds.Tables[0].Rows.Count == 0)
+			DataRow row = GetRow(DeviceID);
+			if (row == null)
 			{
 				return null;
 			}
-			DataRow row = ds.Tables[0].Rows[0];
 			ZenvaNix.Model.Devices model = new ZenvaNix.Model.Devices();
 			model.DeviceID = int.Parse(row["DeviceID"].ToString());
 			model.HwIDhash = row["HwIDhash"].ToString();
@@ -71,21 +50,6 @@ namespace ZenvaNix.SQLiteDAL
 				model.PRIVETIXDriverState = int.Parse(row["PRIVETIXDriverState"].ToString());
 			}
 			return model;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("Devices", strWhere, "DeviceID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("Devices", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("Devices", "DeviceID", strWhere, orderby, startIndex, endIndex);
 		}
 
 		private static SQLiteParameter[] Parameters(ZenvaNix.Model.Devices model)

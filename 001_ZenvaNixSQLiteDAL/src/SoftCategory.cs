@@ -12,20 +12,11 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:SoftCategory
 	/// </summary>
-	public class SoftCategory:ISoftCategory
+	public class SoftCategory:TableDAL, ISoftCategory
 	{
 		public SoftCategory()
+			: base("SoftCategory", "CatID", "CatSortNO,CatID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("SoftCategory", "CatID");
-		}
-
-		public bool Exists(int CatID)
-		{
-			return DALHelper.Exists("SoftCategory", "CatID=@CatID", new SQLiteParameter("@CatID", DbType.Int32) { Value = CatID });
-		}
 
 		public int Add(ZenvaNix.Model.SoftCategory model)
 		{
@@ -53,37 +44,10 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute("update SoftCategory set CatSortNO=@CatSortNO where CatID=@CatID", parameters);
 		}
 
-		public bool Delete(int CatID)
-		{
-			return DALHelper.Execute("delete from SoftCategory where CatID=@CatID", new SQLiteParameter("@CatID", DbType.Int32) { Value = CatID });
-		}
-
-		public bool DeleteList(string CatIDlist)
-		{
-			return DALHelper.DeleteList("SoftCategory", "CatID", CatIDlist);
-		}
-
 		public ZenvaNix.Model.SoftCategory GetModel(int CatID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from SoftCategory where CatID=@CatID",
-				new SQLiteParameter("@CatID", DbType.Int32) { Value = CatID });
-			List<ZenvaNix.Model.SoftCategory> list = ModelMap(ds.Tables[0]);
-			return list.Count > 0 ? list[0] : null;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("SoftCategory", strWhere, "CatSortNO,CatID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("SoftCategory", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("SoftCategory", "CatID", strWhere, orderby, startIndex, endIndex);
+			DataRow row = GetRow(CatID);
+			return row == null ? null : ModelMap(row.Table)[0];
 		}
 
 		public List<ZenvaNix.Model.SoftCategory> GetListPager(int PageSize, int PageIndex, string strWhere, out int totalCount)

@@ -9,24 +9,17 @@ namespace ZenvaNix.SQLiteDAL
 	using ZenvaNix.DBUtility;
 
 	/// <summary>
-	/// 数据访问类:SoftRelCategory，软件与分类的关联
+	/// 数据访问类:SoftRelCategory，软件与分类的关联；单键的共用方法以 SoftID 为键
 	/// </summary>
-	public class SoftRelCategory:ISoftRelCategory
+	public class SoftRelCategory:TableDAL, ISoftRelCategory
 	{
 		public SoftRelCategory()
+			: base("SoftRelCategory", "SoftID", "CatID,SortNO,SoftID")
 		{}
-
-		/// <summary>
-		/// 关联表没有自增ID，返回最大排序号加一
-		/// </summary>
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("SoftRelCategory", "SortNO");
-		}
 
 		public bool Exists(int CatID, int SoftID)
 		{
-			return DALHelper.Exists("SoftRelCategory", "CatID=@CatID and SoftID=@SoftID", Keys(CatID, SoftID));
+			return GetModel(CatID, SoftID) != null;
 		}
 
 		public bool Add(ZenvaNix.Model.SoftRelCategory model)
@@ -60,7 +53,7 @@ namespace ZenvaNix.SQLiteDAL
 
 		public bool DeleteBySoftware(int SoftID)
 		{
-			return DALHelper.Execute("delete from SoftRelCategory where SoftID=@SoftID", new SQLiteParameter("@SoftID", DbType.Int32) { Value = SoftID });
+			return Delete(SoftID);
 		}
 
 		public bool DeleteByCatgoryList(string CatIDList)
@@ -70,7 +63,7 @@ namespace ZenvaNix.SQLiteDAL
 
 		public bool DeleteBySoftwareList(string SoftIDList)
 		{
-			return DALHelper.DeleteList("SoftRelCategory", "SoftID", SoftIDList);
+			return DeleteList(SoftIDList);
 		}
 
 		public ZenvaNix.Model.SoftRelCategory GetModel(int CatID, int SoftID)
@@ -90,21 +83,6 @@ namespace ZenvaNix.SQLiteDAL
 				model.SortNO = int.Parse(row["SortNO"].ToString());
 			}
 			return model;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("SoftRelCategory", strWhere, "CatID,SortNO,SoftID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("SoftRelCategory", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("SoftRelCategory", "SoftID", strWhere, orderby, startIndex, endIndex);
 		}
 
 		/// <summary>

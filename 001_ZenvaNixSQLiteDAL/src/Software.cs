@@ -12,7 +12,7 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:Software
 	/// </summary>
-	public class Software:ISoftware
+	public class Software:TableDAL, ISoftware
 	{
 		/// <summary>
 		/// 除 ID 外的列，顺序与 Parameters 一致；Desc 是关键字，加引号
@@ -21,17 +21,8 @@ namespace ZenvaNix.SQLiteDAL
 			"Sign", "Info", "SMKey", "nLastUpdate", "SortNO" };
 
 		public Software()
+			: base("Software", "ID", "SortNO,ID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("Software", "ID");
-		}
-
-		public bool Exists(int ID)
-		{
-			return DALHelper.Exists("Software", "ID=@ID", new SQLiteParameter("@ID", DbType.Int32) { Value = ID });
-		}
 
 		public int Add(ZenvaNix.Model.Software model)
 		{
@@ -65,37 +56,10 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute("update Software set SortNO=@SortNO where ID=@ID", parameters);
 		}
 
-		public bool Delete(int ID)
-		{
-			return DALHelper.Execute("delete from Software where ID=@ID", new SQLiteParameter("@ID", DbType.Int32) { Value = ID });
-		}
-
-		public bool DeleteList(string IDlist)
-		{
-			return DALHelper.DeleteList("Software", "ID", IDlist);
-		}
-
 		public ZenvaNix.Model.Software GetModel(int ID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from Software where ID=@ID",
-				new SQLiteParameter("@ID", DbType.Int32) { Value = ID });
-			List<ZenvaNix.Model.Software> list = ModelMap(ds.Tables[0]);
-			return list.Count > 0 ? list[0] : null;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("Software", strWhere, "SortNO,ID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("Software", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("Software", "ID", strWhere, orderby, startIndex, endIndex);
+			DataRow row = GetRow(ID);
+			return row == null ? null : ModelMap(row.Table)[0];
 		}
 
 		public List<ZenvaNix.Model.Software> GetListPager(int PageSize, int PageIndex, string strWhere, out int totalCount)

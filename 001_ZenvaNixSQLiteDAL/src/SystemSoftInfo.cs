@@ -11,7 +11,7 @@ namespace ZenvaNix.SQLiteDAL
 	/// <summary>
 	/// 数据访问类:SystemSoftInfo，每个客户端一行
 	/// </summary>
-	public class SystemSoftInfo:ISystemSoftInfo
+	public class SystemSoftInfo:TableDAL, ISystemSoftInfo
 	{
 		/// <summary>
 		/// 除 ClientID 外的列，顺序与 Parameters 一致
@@ -20,17 +20,8 @@ namespace ZenvaNix.SQLiteDAL
 			"CPU_TEMPERATURE", "MainBoard_TEMPERATURE", "HDD_TEMPERATURE", "Display_TEMPERATURE", "CPUfan_TEMPERATURE", "AssetNo", "DptID", "EmployeeName", "Descriptions" };
 
 		public SystemSoftInfo()
+			: base("SystemSoftInfo", "ClientID", "ClientID")
 		{}
-
-		public int GetMaxId()
-		{
-			return DALHelper.GetMaxId("SystemSoftInfo", "ClientID");
-		}
-
-		public bool Exists(int ClientID)
-		{
-			return DALHelper.Exists("SystemSoftInfo", "ClientID=@ClientID", new SQLiteParameter("@ClientID", DbType.Int32) { Value = ClientID });
-		}
 
 		public int Add(ZenvaNix.Model.SystemSoftInfo model)
 		{
@@ -52,25 +43,13 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute(strSql.ToString(), Parameters(model));
 		}
 
-		public bool Delete(int ClientID)
-		{
-			return DALHelper.Execute("delete from SystemSoftInfo where ClientID=@ClientID", new SQLiteParameter("@ClientID", DbType.Int32) { Value = ClientID });
-		}
-
-		public bool DeleteList(string ClientIDlist)
-		{
-			return DALHelper.DeleteList("SystemSoftInfo", "ClientID", ClientIDlist);
-		}
-
 		public ZenvaNix.Model.SystemSoftInfo GetModel(int ClientID)
 		{
-			DataSet ds = DbHelperSQLite.Query(DbHelperSQLite.connectionStringClientinfo, "select * from SystemSoftInfo where ClientID=@ClientID",
-				new SQLiteParameter("@ClientID", DbType.Int32) { Value = ClientID });
-			if (ds.Tables[0].Rows.Count == 0)
+			DataRow row = GetRow(ClientID);
+			if (row == null)
 			{
 				return null;
 			}
-			DataRow row = ds.Tables[0].Rows[0];
 			ZenvaNix.Model.SystemSoftInfo model = new ZenvaNix.Model.SystemSoftInfo();
 			model.ClientID = int.Parse(row["ClientID"].ToString());
 			model.PCID = row["PCID"].ToString();
@@ -93,21 +72,6 @@ namespace ZenvaNix.SQLiteDAL
 			model.EmployeeName = row["EmployeeName"].ToString();
 			model.Descriptions = row["Descriptions"].ToString();
 			return model;
-		}
-
-		public DataSet GetList(string strWhere)
-		{
-			return DALHelper.GetList("SystemSoftInfo", strWhere, "ClientID");
-		}
-
-		public int GetRecordCount(string strWhere)
-		{
-			return DALHelper.GetRecordCount("SystemSoftInfo", strWhere);
-		}
-
-		public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
-		{
-			return DALHelper.GetListByPage("SystemSoftInfo", "ClientID", strWhere, orderby, startIndex, endIndex);
 		}
 
 		private static int ToInt(object value)
