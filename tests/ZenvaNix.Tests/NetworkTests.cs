@@ -20,15 +20,6 @@ namespace ZenvaNix.Tests
     /// </summary>
     public class NetworkTests
     {
-        private static int FreePort(SocketType type, ProtocolType protocol)
-        {
-            using (Socket s = new Socket(AddressFamily.InterNetwork, type, protocol))
-            {
-                s.Bind(new IPEndPoint(IPAddress.Loopback, 0));
-                return ((IPEndPoint)s.LocalEndPoint).Port;
-            }
-        }
-
         private static byte[] Message(int length, int seed)
         {
             return Enumerable.Range(0, length).Select(i => (byte)(i * 7 + seed)).ToArray();
@@ -62,7 +53,7 @@ namespace ZenvaNix.Tests
         [InlineData(true, 5000)]
         public void UdpClientAndServerExchangeMessages(bool crc, int length)
         {
-            int port = FreePort(SocketType.Dgram, ProtocolType.Udp);
+            int port = TestEnv.FreePort(SocketType.Dgram, ProtocolType.Udp);
             List<byte[]> received = new List<byte[]>();
             using (ReversingUdpServer(port, received))
             using (UDPClient client = new UDPClient())
@@ -94,8 +85,8 @@ namespace ZenvaNix.Tests
         [Fact]
         public void UdpDatagramsWithAWrongCrcAreDropped()
         {
-            int serverPort = FreePort(SocketType.Dgram, ProtocolType.Udp);
-            int clientPort = FreePort(SocketType.Dgram, ProtocolType.Udp);
+            int serverPort = TestEnv.FreePort(SocketType.Dgram, ProtocolType.Udp);
+            int clientPort = TestEnv.FreePort(SocketType.Dgram, ProtocolType.Udp);
             byte[] bad = Encoding.ASCII.GetBytes("bad");
             byte[] good = Encoding.ASCII.GetBytes("good");
             List<byte[]> received = new List<byte[]>();
@@ -195,7 +186,7 @@ namespace ZenvaNix.Tests
         [InlineData(false)]
         public void TcpClientAndServerExchangeFrames(bool crc)
         {
-            int port = FreePort(SocketType.Stream, ProtocolType.Tcp);
+            int port = TestEnv.FreePort(SocketType.Stream, ProtocolType.Tcp);
             using (ReversingTcpServer(port, crc, new List<byte[]>()))
             using (TCPClient client = new TCPClient("127.0.0.1", port))
             {
@@ -211,7 +202,7 @@ namespace ZenvaNix.Tests
         [Fact]
         public void TcpServerClosesAConnectionWhoseCrcDoesNotMatch()
         {
-            int port = FreePort(SocketType.Stream, ProtocolType.Tcp);
+            int port = TestEnv.FreePort(SocketType.Stream, ProtocolType.Tcp);
             List<byte[]> received = new List<byte[]>();
             using (ReversingTcpServer(port, true, received))
             using (Socket raw = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
@@ -228,7 +219,7 @@ namespace ZenvaNix.Tests
         [Fact]
         public void TcpPoolForDriverGetsAcksAndSends()
         {
-            int port = FreePort(SocketType.Stream, ProtocolType.Tcp);
+            int port = TestEnv.FreePort(SocketType.Stream, ProtocolType.Tcp);
             List<byte[]> received = new List<byte[]>();
             using (ReversingTcpServer(port, false, received))
             using (TCPPoolForDriver pool = new TCPPoolForDriver(10, 2, "127.0.0.1", port))
@@ -266,7 +257,7 @@ namespace ZenvaNix.Tests
             Directory.CreateDirectory(Path.Combine(root, "www"));
             File.WriteAllText(Path.Combine(root, "www", "a.txt"), "hello file");
             File.WriteAllText(Path.Combine(root, "secret.txt"), "secret");
-            int port = FreePort(SocketType.Stream, ProtocolType.Tcp);
+            int port = TestEnv.FreePort(SocketType.Stream, ProtocolType.Tcp);
             using (SimpleHttpServer server = new SimpleHttpServer(port, Path.Combine(root, "www")))
             {
                 server.Start();

@@ -87,7 +87,7 @@ namespace ZenvaNix.Tests
             File.WriteAllText(Path.Combine(root, "config", "webconfig.xml"), xml.ToString());
         }
 
-        private static int FreePort(SocketType type, ProtocolType protocol)
+        public static int FreePort(SocketType type, ProtocolType protocol)
         {
             using (Socket s = new Socket(AddressFamily.InterNetwork, type, protocol))
             {
