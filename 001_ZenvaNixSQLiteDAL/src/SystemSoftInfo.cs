@@ -61,7 +61,7 @@ namespace ZenvaNix.SQLiteDAL
 			model.Username = row["Username"].ToString();
 			model.iMemsize = ToInt(row["iMemsize"]);
 			model.iHDDsize = ToInt(row["iHDDsize"]);
-			model.UpdateVer = ToInt(row["UpdateVer"]);
+			model.UpdateVer = row["UpdateVer"].ToString() == "" ? 0 : long.Parse(row["UpdateVer"].ToString());
 			model.CPU_TEMPERATURE = ToInt(row["CPU_TEMPERATURE"]);
 			model.MainBoard_TEMPERATURE = ToInt(row["MainBoard_TEMPERATURE"]);
 			model.HDD_TEMPERATURE = ToInt(row["HDD_TEMPERATURE"]);

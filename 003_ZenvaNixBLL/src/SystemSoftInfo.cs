@@ -181,7 +181,7 @@ namespace ZenvaNix.BLL
 					}
 					if(dt.Rows[n]["UpdateVer"]!=null && dt.Rows[n]["UpdateVer"].ToString()!="")
 					{
-						model.UpdateVer=int.Parse(dt.Rows[n]["UpdateVer"].ToString());
+						model.UpdateVer=long.Parse(dt.Rows[n]["UpdateVer"].ToString());
 					}
 					if(dt.Rows[n]["CPU_TEMPERATURE"]!=null && dt.Rows[n]["CPU_TEMPERATURE"].ToString()!="")
 					{

@@ -57,12 +57,13 @@ namespace ZenvaNix.Tests
             BLL.DeviceHwIDs hwids = new BLL.DeviceHwIDs();
             BLL.ClientDevices clientDevices = new BLL.ClientDevices();
 
-            int clientId = ssi.Add(new SystemSoftInfo { PCID = "rec-pc", Computer = "REC", IP = "10.0.0.9", UpdateVer = 100, iMemsize = 2048, CPU_TEMPERATURE = 40 });
+            int clientId = ssi.Add(new SystemSoftInfo { PCID = "rec-pc", Computer = "REC", IP = "10.0.0.9", UpdateVer = 20141101120000, iMemsize = 2048, CPU_TEMPERATURE = 40 });
             int deviceId = devices.Add(new Devices { HwIDhash = "h", DeviceClass = "{50127DC3-0F36-415E-A6CC-4CB3BE910B65}", DeviceDesc = "CPU X", PRIVETIXDriverState = 1 });
             int hwId = hwids.Add(new DeviceHwIDs { DeviceID = deviceId, HwID = "ACPI\\X" });
             int cdId = clientDevices.Add(new ClientDevices { ClientID = clientId, DeviceID = deviceId, DriverState = 28, UpdateTime = 100 });
 
             SystemSoftInfo info = ssi.GetModel(clientId);
+            Assert.Equal(20141101120000, info.UpdateVer);
             info.AssetNo = "A-1";
             Assert.True(ssi.Update(info));
             Assert.Equal("A-1", ssi.GetModelList("ClientID=" + clientId)[0].AssetNo);
