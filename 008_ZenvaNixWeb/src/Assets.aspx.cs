@@ -60,6 +60,11 @@ namespace ZenvaNix.Web
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
+            if (Session["user"] == null)
+            {
+                ShowResult2Login("请先登录！");
+                return;
+            }
             if (!string.IsNullOrEmpty(hfClientID.Value))
             {
                 int id = 0;

@@ -133,9 +133,9 @@ namespace ZenvaNix.Web
         private void DelSoftfileList(string softidlist)
         {
             List<Software> list = software.GetModelList("id in (" + softidlist + ")");
-            try
+            foreach (Software item in list)
             {
-                foreach (Software item in list)
+                try
                 {
                     if (!string.IsNullOrEmpty(item.Img))
                     {
@@ -147,10 +147,10 @@ namespace ZenvaNix.Web
                         File.Delete(Server.MapPath(FILEPATH_SAVE + "\\") + filename);
                     }
                 }
-            }
-            catch (Exception)
-            {
-                
+                catch (Exception)
+                {
+                    
+                }
             }
         }
     }

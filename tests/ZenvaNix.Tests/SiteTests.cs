@@ -126,6 +126,8 @@ namespace ZenvaNix.Tests
             Assert.Contains("value=\"李四\"", page);
             Assert.Contains("三楼</textarea>", page);
             Assert.Contains("请先登录！", new Browser().Get(path));
+            Assert.Contains("请先登录！", new Browser().Post(path, page, Fields("txtAssetNO", "AS-0"), "btnSubmit"));
+            Assert.Contains("value=\"AS-9\"", browser.Get(path));
         }
 
         [Fact]
