@@ -78,7 +78,7 @@ namespace CommonLibrary.NetWork
             }
             else
             {
-                Buffer.BlockCopy(ip.GetAddressBytes(), 11, tPointKey, 0, 4);
+                Buffer.BlockCopy(ip.GetAddressBytes(), 12, tPointKey, 0, 4);
             }
             tPointKey[4] = (byte)(port & 0xFF);
             tPointKey[5] = (byte)((port >> 8) & 0xFF);

@@ -51,6 +51,7 @@ namespace ZenvaNix.Tests
         [InlineData(true, 100)]
         [InlineData(false, 100)]
         [InlineData(true, 5000)]
+        [InlineData(false, 1289 * 8)]
         public void UdpClientAndServerExchangeMessages(bool crc, int length)
         {
             int port = TestEnv.FreePort(SocketType.Dgram, ProtocolType.Udp);
@@ -68,6 +69,45 @@ namespace ZenvaNix.Tests
                     Assert.Equal(message.Reverse().ToArray(), reply);
                     Assert.Equal(port, ((IPEndPoint)from).Port);
                 }
+            }
+        }
+
+        [Fact]
+        public void UdpClientReceivesAfterATimedOutReceive()
+        {
+            int port = TestEnv.FreePort(SocketType.Dgram, ProtocolType.Udp);
+            using (ReversingUdpServer(port, new List<byte[]>()))
+            using (UDPClient client = new UDPClient(TestEnv.FreePort(SocketType.Dgram, ProtocolType.Udp)))
+            {
+                byte[] reply;
+                EndPoint from;
+                Assert.False(client.Receive(100, out reply, out from));
+                byte[] message = Message(5000, 1);
+                client.SendTo(new IPEndPoint(IPAddress.Loopback, port), message, 0, message.Length, false);
+                Assert.True(client.Receive(5000, out reply, out from));
+                Assert.Equal(message.Reverse().ToArray(), reply);
+            }
+        }
+
+        [Fact]
+        public void UdpClientNumbersEachMessage()
+        {
+            using (Socket raw = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            using (UDPClient client = new UDPClient())
+            {
+                raw.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                raw.ReceiveTimeout = 5000;
+                uint[] numbers = new uint[2];
+                for (int i = 0; i < numbers.Length; i++)
+                {
+                    client.SendTo(raw.LocalEndPoint, Message(10, i), 0, 10, false);
+                    byte[] datagram = new byte[100];
+                    raw.Receive(datagram);
+                    UDPHead head = new UDPHead();
+                    head.Read(datagram, 0);
+                    numbers[i] = head.PacketNumber;
+                }
+                Assert.NotEqual(numbers[0], numbers[1]);
             }
         }
 
@@ -134,6 +174,8 @@ namespace ZenvaNix.Tests
             Assert.Equal(1, read.GetSignsSet(2));
             Assert.Equal(0, read.GetSignsSet(0));
             Assert.Equal(0xA1B2C3D4u, read.CrcValue);
+
+            Assert.NotEqual(NetWorkConst.GetIPKey(IPAddress.Parse("::1"), 80), NetWorkConst.GetIPKey(IPAddress.Parse("::2"), 80));
         }
 
         [Fact]
@@ -217,6 +259,24 @@ namespace ZenvaNix.Tests
         }
 
         [Fact]
+        public void TcpServerWaitsForTheRestOfAFrame()
+        {
+            int port = TestEnv.FreePort(SocketType.Stream, ProtocolType.Tcp);
+            using (ReversingTcpServer(port, false, new List<byte[]>()))
+            using (Socket raw = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                raw.Connect(IPAddress.Loopback, port);
+                raw.ReceiveTimeout = 5000;
+                raw.Send(new byte[] { 8, 0, 0, 0, 0, 0, 0, 0, 0, (byte)'a' });
+                Thread.Sleep(200);
+                raw.Send(new byte[] { (byte)'b', (byte)'c' });
+                byte[] reply = new byte[12];
+                int length = raw.Receive(reply);
+                Assert.Equal("cba", Encoding.ASCII.GetString(reply, 9, length - 9));
+            }
+        }
+
+        [Fact]
         public void TcpPoolForDriverGetsAcksAndSends()
         {
             int port = TestEnv.FreePort(SocketType.Stream, ProtocolType.Tcp);
@@ -226,7 +286,7 @@ namespace ZenvaNix.Tests
             {
                 Assert.Equal(Encoding.ASCII.GetBytes("kca"), pool.GetAck(Encoding.ASCII.GetBytes("ack")));
                 Assert.Equal(Encoding.ASCII.GetBytes("olleh"), pool.GetAck(Encoding.ASCII.GetBytes("hello"), true));
-                pool.Send(Encoding.ASCII.GetBytes("!one-way"));
+                Assert.True(pool.Send(Encoding.ASCII.GetBytes("!one-way")));
                 lock (received)
                 {
                     while (received.Count < 3)

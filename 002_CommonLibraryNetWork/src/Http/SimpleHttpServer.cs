@@ -139,7 +139,8 @@ namespace CommonLibrary.NetWork.Http
             {
                 if (accArgs.SocketError == SocketError.Success)
                 {
-                    AcceptProcess(accArgs.AcceptSocket);
+                    //在线程池中处理，不阻塞后面的连接
+                    ThreadPool.QueueUserWorkItem(s => AcceptProcess((Socket)s), accArgs.AcceptSocket);
                 }
                 accArgs.AcceptSocket = null;
             }

@@ -135,18 +135,17 @@ namespace CommonLibrary.NetWork.TCP
         /// </summary>
         internal void Maintenance()
         {
-            // Trimming to MinConnSize happens only when nothing is checked out, and runs outside
-            // the lock.
-            if (_BusyPool.Count == 0)
-            {
-                while (_ValidPool.Count > _MinConnSize)
-                {
-                    TcpIO tio = _ValidPool.Dequeue();
-                    tio.Dispose();
-                }
-            }
             lock (this)
             {
+                // Trimming to MinConnSize happens only when nothing is checked out.
+                if (_BusyPool.Count == 0)
+                {
+                    while (_ValidPool.Count > _MinConnSize)
+                    {
+                        TcpIO tio = _ValidPool.Dequeue();
+                        tio.Dispose();
+                    }
+                }
                 foreach (TcpIO tio in _ValidPool)
                 {
                     // Each idle connection is kept alive and reconnected if it has dropped; a

@@ -122,7 +122,7 @@ namespace CommonLibrary.NetWork.TCP
             Buffer.BlockCopy(BitConverter.GetBytes(crc), 0, tempBuffer, CRC_VALUE_OFFSET + TCP_DATA_COUNT_LENGTH, 4);
             Buffer.BlockCopy(buffer, 0, tempBuffer, TCP_DATA_OFFSET + TCP_DATA_COUNT_LENGTH, buffer.Length);
             tio.Send(tempBuffer);
-            return false;
+            return true;
         }
 
         private byte[] ReceiveBuffer(TcpIO tio)

@@ -99,6 +99,7 @@ namespace CommonLibrary.NetWork.TCP
             while (_Active && !_TcpSocket.AcceptAsync(accArgs))
             {
                 AcceptProcess(accArgs);
+                accArgs.AcceptSocket = null;
             }
 
         }
@@ -143,9 +144,12 @@ namespace CommonLibrary.NetWork.TCP
                 {
                     // try make a token
                     SocketAsyncToken token = null;
-                    if (_TokenQueue.Count > 0)
+                    lock (this)
                     {
-                        token = _TokenQueue.Dequeue();
+                        if (_TokenQueue.Count > 0)
+                        {
+                            token = _TokenQueue.Dequeue();
+                        }
                     }
                     if (token == null)
                     {
@@ -154,16 +158,24 @@ namespace CommonLibrary.NetWork.TCP
                     }
                     token.SocketAsyncEventArgs.AcceptSocket = args.AcceptSocket;
                     token.SocketAsyncEventArgs.SetBuffer(0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
+                    //先登记再接收，接收回调关闭连接时才能把它移出列表
+                    lock (_SocketList)
+                    {
+                        _SocketList.Add(args.AcceptSocket);
+                    }
                     if (!token.SocketAsyncEventArgs.AcceptSocket.ReceiveAsync(token.SocketAsyncEventArgs))
                     {
                         ReceiveTcpHead(token);
                     }
-                    _SocketList.Add(args.AcceptSocket);
                     Interlocked.Increment(ref _ConnectionCount);
                 }
                 catch (Exception ex)
                 {
                     Error(ex);
+                    lock (_SocketList)
+                    {
+                        _SocketList.Remove(args.AcceptSocket);
+                    }
                     args.AcceptSocket.Close();
                 }
             }
@@ -173,9 +185,34 @@ namespace CommonLibrary.NetWork.TCP
             }
         }
 
+        /// <summary>
+        /// 一次接收只收到部分数据时（TCP 可分段到达），同步收齐余下部分；返回共收到的字节数
+        /// </summary>
+        private int ReceiveRest(SocketAsyncEventArgs e)
+        {
+            int received = e.BytesTransferred;
+            try
+            {
+                while (e.SocketError == SocketError.Success && received > 0 && received < e.Count)
+                {
+                    int count = e.AcceptSocket.Receive(e.Buffer, e.Offset + received, e.Count - received, SocketFlags.None);
+                    if (count == 0)
+                    {
+                        break;
+                    }
+                    received += count;
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
+            }
+            return received;
+        }
+
         protected void ReceiveTcpHead(SocketAsyncToken args)
         {
-            if (args.SocketAsyncEventArgs.Count == args.SocketAsyncEventArgs.BytesTransferred &&
+            if (args.SocketAsyncEventArgs.Count == ReceiveRest(args.SocketAsyncEventArgs) &&
                     args.SocketAsyncEventArgs.SocketError == SocketError.Success)
             {
                 try
@@ -193,7 +230,10 @@ namespace CommonLibrary.NetWork.TCP
                     Error(ex);
                     if (args.SocketAsyncEventArgs.AcceptSocket != null)
                     {
-                        _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                        lock (_SocketList)
+                        {
+                            _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                        }
                         args.SocketAsyncEventArgs.AcceptSocket.Close();
                     }
                     args.Reset();
@@ -207,7 +247,10 @@ namespace CommonLibrary.NetWork.TCP
                 {
                     try
                     {
-                        _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                        lock (_SocketList)
+                        {
+                            _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                        }
                     }
                     catch { }
                     args.SocketAsyncEventArgs.AcceptSocket.Close();
@@ -221,7 +264,7 @@ namespace CommonLibrary.NetWork.TCP
         protected void ReceiveProcess(SocketAsyncToken args)
         {
             if (args.SocketAsyncEventArgs.SocketError == SocketError.Success
-                    && args.SocketAsyncEventArgs.BytesTransferred == args.SocketAsyncEventArgs.Count)
+                    && ReceiveRest(args.SocketAsyncEventArgs) == args.SocketAsyncEventArgs.Count)
             {
                 try
                 {
@@ -232,7 +275,7 @@ namespace CommonLibrary.NetWork.TCP
 
                     NetWorkData nData = new NetWorkData();
                     nData.RemotePoint = args.SocketAsyncEventArgs.AcceptSocket.RemoteEndPoint;
-                    nData.RecvData = new byte[args.SocketAsyncEventArgs.BytesTransferred - TCPHeadConst.TCP_DATA_OFFSET];
+                    nData.RecvData = new byte[args.SocketAsyncEventArgs.Count - TCPHeadConst.TCP_DATA_OFFSET];
                     Buffer.BlockCopy(args.SocketAsyncEventArgs.Buffer, args.SocketAsyncEventArgs.Offset + TCPHeadConst.TCP_DATA_OFFSET,
                                 nData.RecvData, 0, nData.RecvData.Length);
                     if (crcFlag == (byte)1)
@@ -296,7 +339,10 @@ namespace CommonLibrary.NetWork.TCP
                     Error(ex);
                     if (args.SocketAsyncEventArgs.AcceptSocket != null)
                     {
-                        _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                        lock (_SocketList)
+                        {
+                            _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                        }
                         args.SocketAsyncEventArgs.AcceptSocket.Close();
                     }
                     args.Reset();
@@ -308,7 +354,10 @@ namespace CommonLibrary.NetWork.TCP
             {
                 if (args.SocketAsyncEventArgs.AcceptSocket != null)
                 {
-                    _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                    lock (_SocketList)
+                    {
+                        _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                    }
                     args.SocketAsyncEventArgs.AcceptSocket.Close();
                 }
                 args.Reset();
@@ -332,7 +381,10 @@ namespace CommonLibrary.NetWork.TCP
             {
                 if (args.SocketAsyncEventArgs.AcceptSocket != null)
                 {
-                    _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                    lock (_SocketList)
+                    {
+                        _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                    }
                     args.SocketAsyncEventArgs.AcceptSocket.Close();
                 }
                 args.Reset();
@@ -405,14 +457,19 @@ namespace CommonLibrary.NetWork.TCP
                     _TcpSocket = null;
                 }
                 //关闭连接时接收回调会从列表中移除它，所以遍历副本
-                foreach (Socket socket in new List<Socket>(_SocketList))
+                List<Socket> sockets;
+                lock (_SocketList)
+                {
+                    sockets = new List<Socket>(_SocketList);
+                    _SocketList.Clear();
+                }
+                foreach (Socket socket in sockets)
                 {
                     if (socket != null)
                     {
                         socket.Close();
                     }
                 }
-                _SocketList.Clear();
                 lock (this)
                 {
                     while (_TokenQueue.Count > 0)

@@ -76,7 +76,8 @@ namespace CommonLibrary.NetWork.TCP
 
         public TcpIO(string userIP, int port)
         {
-            IPAddress ipAddress = Dns.GetHostAddresses(userIP)[0];
+            //套接字是 IPv4 的，取第一个 IPv4 地址
+            IPAddress ipAddress = Array.Find(Dns.GetHostAddresses(userIP), a => a.AddressFamily == AddressFamily.InterNetwork);
 
             _ServerIP = ipAddress;
             _ServerPort = port;

@@ -84,7 +84,8 @@ namespace CommonLibrary.NetWork.UDP
                 while (true)
                 {
                     NetWorkData nd = new NetWorkData();
-                    nd.RecvData = new byte[(NetWorkConst.UDP_MTU - NetWorkConst.UDP_HEAD_SIZE) * NetWorkConst.UDP_MAX_BAG];
+                    //分包合并时数据从头部长度处起放，缓冲区按整包大小分配（与服务端相同）
+                    nd.RecvData = new byte[NetWorkConst.UDP_MAX_BAG * NetWorkConst.UDP_MTU];
                     nd.RecvDataLength = 0;
                     nd.RecvDataOffset = 0;
                     // Blocks until a datagram arrives or the two-second socket receive timeout
@@ -212,9 +213,9 @@ namespace CommonLibrary.NetWork.UDP
 
             //发送头
             UDPHead head = new UDPHead();
-            // Every datagram is sent with packet number zero, so a receiver matching segments by
-            // number cannot tell two messages apart.
-            head.PacketNumber = 0;
+            // Each message gets the next number, so a receiver matching segments by number keeps
+            // two messages apart.
+            head.PacketNumber = GetPacketNumber();
 
             //长度判断
             if (count > Payload)
@@ -294,8 +295,7 @@ namespace CommonLibrary.NetWork.UDP
             Thread thread = new Thread(ReceiveThread);
             thread.IsBackground = true;
             thread.Start();
-            // Waits at most timeOut milliseconds; the receive thread may still be blocked in the
-            // socket when this returns.
+            // Waits up to timeOut milliseconds for a message.
             _WaitEvent.WaitOne(timeOut, true);
             if (thread.ThreadState == ThreadState.Running)
             {
@@ -303,6 +303,9 @@ namespace CommonLibrary.NetWork.UDP
                 // socket call reports WaitSleepJoin and is left alone.
                 thread.Abort();
             }
+            // A thread still blocked in the socket ends by the socket's receive timeout; it is
+            // waited for so that it cannot take a datagram meant for the next call.
+            thread.Join();
             thread = null;
             bool complete;
             if (_ReceiveComplete)

@@ -456,6 +456,9 @@ namespace CommonLibrary.NetWork.UDP
                 while (!serverSocket.ReceiveFromAsync(asyncEvent))
                 {
                     RecieveProcess(asyncEvent);
+                    //已交给工作线程、组合包或回收池，下一次接收另取一个
+                    asyncEvent = GetSocketAsyncEventArgsFromPool();
+                    ((NetWorkData)asyncEvent.UserToken).RelatSocket = serverSocket;
                 }
             }
             catch (Exception e)
