@@ -231,8 +231,9 @@ namespace ZenvaNix.BLL
         /// </summary>
         public bool UpdateSortNo(int CatID, bool decrease)
         {
-            // Unlike the other writes in this class, this one does not call mv.Update().
-            return dal.UpdateSortNo(CatID, decrease);
+            bool r = dal.UpdateSortNo(CatID, decrease);
+            mv.Update();
+            return r;
         }
         /// <summary>
         /// 分页获取数据列表

@@ -232,7 +232,9 @@ namespace ZenvaNix.BLL
         public bool UpdateSortNo(int CatID,int SoftID,bool decrease)
         {
 
-            return dal.UpdateSortNo(CatID,SoftID,decrease);
+            bool result = dal.UpdateSortNo(CatID,SoftID,decrease);
+            mv.Update();
+            return result;
         }
 
         #endregion  BasicMethod

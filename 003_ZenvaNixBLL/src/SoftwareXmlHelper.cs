@@ -93,7 +93,7 @@ namespace ZenvaNix.BLL
                         // slashes are trimmed at the joint so exactly one separator remains.
                         img.InnerText = string.IsNullOrEmpty(sitem.Img) ? ConfigurationManager.Instance.GetConfigString("httpUrl").TrimEnd(new char[] { '/', '\\' }) + "/" 
                             + ConfigurationManager.Instance.GetConfigString("DefaultImage").TrimStart(new char[] { '/', '\\' })
-                            : ConfigurationManager.Instance.GetConfigString("httpUrl").TrimEnd(new char[] { '/', '\\' }) + "/" + sitem.Img;
+                            : ConfigurationManager.Instance.GetConfigString("httpUrl").TrimEnd(new char[] { '/', '\\' }) + "/" + sitem.Img.TrimStart(new char[] { '/', '\\' });
                         item.AppendChild(img);
 
                         XmlElement url = xDoc.CreateElement("url");

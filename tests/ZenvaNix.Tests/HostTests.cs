@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Xunit;
 using ZenvaNix.MainVersionService;
@@ -38,6 +39,18 @@ namespace ZenvaNix.Tests
             Assert.Equal(httpUrl + "soft/pub.exe", item["url"].InnerText);
             Assert.Equal(httpUrl + "images/default.png", item["img"].InnerText);
             host.WaitFor("notice server=1 version=" + stamp + " url=" + httpUrl + "xml/softdata.xml");
+
+            // 排序移动也重新发布：目录中的分类与分类内软件按新顺序排列
+            BLL.SoftRelCategory links = new BLL.SoftRelCategory();
+            links.Add(new SoftRelCategory { CatID = catId, SoftID = new BLL.Software().Add(new Software { Title = "pub-second" }), SortNO = 1 });
+            int nextCat = new BLL.SoftCategory().Add(new SoftCategory { CatName = "pub-next" });
+            Assert.True(links.UpdateSortNo(catId, softId, false));
+            Assert.True(new BLL.SoftCategory().UpdateSortNo(nextCat, true));
+            xml.Load(Path.Combine(TestEnv.SiteRoot, "xml", "softdata.xml"));
+            Func<string, string[]> ids = path => xml.SelectNodes(path).Cast<XmlNode>().Select(n => n.InnerText).ToArray();
+            Assert.Equal(links.GetModelList("CatID=" + catId).ConvertAll(l => l.SoftID.ToString()).ToArray(),
+                ids("/SoftCategory/SoftCategoryItem[@catid='" + catId + "']/SoftItem/item/id"));
+            Assert.Equal(new BLL.SoftCategory().GetModelList("").ConvertAll(c => c.CatID.ToString()).ToArray(), ids("/SoftCategory/SoftCategoryItem/@catid"));
 
             new BLL.SoftCategory().Delete(catId);
             xml.Load(Path.Combine(TestEnv.SiteRoot, "xml", "softdata.xml"));
