@@ -85,10 +85,14 @@ namespace ZenvaNix.Config
             // or external resources.
             settings.DtdProcessing = DtdProcessing.Prohibit;
             settings.XmlResolver = null;
-            // If Deserialize throws, the stream is not closed until it is finalized.
-            _config = (AppSettings)deserializer.Deserialize(XmlReader.Create(fs, settings));
-                        
-            fs.Close();
+            try
+            {
+                _config = (AppSettings)deserializer.Deserialize(XmlReader.Create(fs, settings));
+            }
+            finally
+            {
+                fs.Close();
+            }
 
             return _config;
         }       

@@ -31,16 +31,16 @@ namespace ZenvaNix.MainVersionService
             IPAddress addr = IPAddress.Parse(ip);
             IPEndPoint remoteEP = new IPEndPoint(addr, port);
 
-            UDPClient m_Client = new UDPClient();
+            using (UDPClient m_Client = new UDPClient())
+            {
+                // The release time must be a plain unsigned decimal; any other text makes ulong.Parse
+                // throw before anything is sent.
+                ulong time = ulong.Parse(updatetime);
+                VersionStruct vs = new VersionStruct(time, new SStr(url));
 
-            
-            // The release time must be a plain unsigned decimal; any other text makes ulong.Parse
-            // throw before anything is sent.
-            ulong time = ulong.Parse(updatetime);
-            VersionStruct vs = new VersionStruct(time, new SStr(url));
-
-            byte[] sendData = vs.ToBytes();
-            m_Client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
+                byte[] sendData = vs.ToBytes();
+                m_Client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
+            }
 
         }
 

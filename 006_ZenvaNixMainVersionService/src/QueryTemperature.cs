@@ -27,19 +27,20 @@ namespace ZenvaNix.MainVersionService
             IPAddress addr = IPAddress.Parse(ip);
             IPEndPoint remoteEP = new IPEndPoint(addr, port);
 
-            UDPClient m_Client = new UDPClient();
+            using (UDPClient m_Client = new UDPClient())
+            {
+                Temperaturereq tp = new Temperaturereq(pcidlist);
+                byte[] sendData = tp.ToBytes();
+                m_Client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
 
-            Temperaturereq tp = new Temperaturereq(pcidlist);
-            byte[] sendData = tp.ToBytes();
-            m_Client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
 
+                byte[] recvData;
+                EndPoint clientFrom;
 
-            byte[] recvData;
-            EndPoint clientFrom;
-
-            // Any datagram received is parsed without checking its sender or command id.
-            if (m_Client.Receive(31000, out recvData, out clientFrom))
-                tr = Temperaturerep.Parse(recvData, 0);
+                // Any datagram received is parsed without checking its sender or command id.
+                if (m_Client.Receive(31000, out recvData, out clientFrom))
+                    tr = Temperaturerep.Parse(recvData, 0);
+            }
             return tr;
         }
 

@@ -68,9 +68,9 @@ namespace ZenvaNix.MainVersionService
         {
             SStr temp = new SStr();
 
-            // At least three bytes must remain, so a zero-length string at the very end of the
-            // data is not read.
-            if (data.Length > startIndex + 2)
+            // At least the two length bytes must remain, so a zero-length string at the very end
+            // of the data is read too.
+            if (data.Length >= startIndex + 2)
             {
                 ushort length = BitConverter.ToUInt16(data, startIndex);//长度
 

@@ -68,6 +68,16 @@ namespace ZenvaNix.Tests
             Assert.Equal(new[] { 72f, 61f, 56f, 81f, 2400f },
                 new[] { rep.Temparr[0].Cputemp, rep.Temparr[0].MainBoardtemp, rep.Temparr[0].HDDtemp, rep.Temparr[0].Displaytemp, rep.Temparr[0].Cpufan });
             Assert.Equal(0f, rep.Temparr[1].Cputemp);
+
+            // 每次查询用完即关闭套接字
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            int open = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+            for (int i = 0; i < 3; i++)
+            {
+                BLL.TemperatureHelper.QueryTemperature(new[] { "pc-1" });
+            }
+            Assert.True(Directory.GetFileSystemEntries("/proc/self/fd").Length <= open);
         }
 
         [Fact]
