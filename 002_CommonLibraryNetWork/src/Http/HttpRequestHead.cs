@@ -33,7 +33,7 @@ namespace CommonLibrary.NetWork.Http
         public HttpRequestHead()
         {
             this.HttpMethod = "GET";
-            this.HttpVer = "HTTP/1.1";
+            this.HttpVer = "1.1";
             this.HttpPath = string.Empty;
             this.QueryString = string.Empty;
         }
@@ -51,7 +51,9 @@ namespace CommonLibrary.NetWork.Http
             {
                 this.HttpMethod = m.Result("${Method}");
                 this.HttpVer = m.Result("${HttpVer}");
-                this.HttpPath = m.Result("${Path}");
+                string[] path = m.Result("${Path}").Split(new char[] { '?' }, 2);
+                this.HttpPath = System.Uri.UnescapeDataString(path[0]);
+                this.QueryString = path.Length > 1 ? path[1] : string.Empty;
             }
         }
     }

@@ -19,7 +19,7 @@ namespace CommonLibrary.NetWork.Http
                     tResult.AppendFormat("HTTP/{0} {1} OK\r\n", this.HttpVer, this.HttpState);
                     break;
                 case 304:
-                    tResult.AppendFormat("HTTP/{0} {1} Found\r\n", this.HttpVer, this.HttpState);
+                    tResult.AppendFormat("HTTP/{0} {1} Not Modified\r\n", this.HttpVer, this.HttpState);
                     break;
                 case 404:
                     tResult.AppendFormat("HTTP/{0} {1} Not Found\r\n", this.HttpVer, this.HttpState);

@@ -49,7 +49,15 @@ namespace CommonLibrary.NetWork.TCP
             this._ClientSocket = new Socket(ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             this._ClientSocket.SendTimeout = 0;
             this._ClientSocket.ReceiveTimeout = 0;
-            this._ClientSocket.Connect(ip, port);
+            try
+            {
+                this._ClientSocket.Connect(ip, port);
+            }
+            catch
+            {
+                this._ClientSocket.Close();
+                throw;
+            }
         }
 
         public TCPClient(string ip, int port)

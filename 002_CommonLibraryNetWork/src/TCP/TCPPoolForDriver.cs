@@ -28,8 +28,8 @@ namespace CommonLibrary.NetWork.TCP
         public TCPPoolForDriver(int maxConnSize, int poolSize, string serverIP, int serverPort)
         {
             _TcpPool = new TcpPool(serverIP, serverPort);
-            _TcpPool.MaxConnSize = 10;
-            _TcpPool.MinConnSize = 2;
+            _TcpPool.MaxConnSize = maxConnSize;
+            _TcpPool.MinConnSize = poolSize;
             _TcpPool.MaintenanceTime=3000;
             _TcpPool.Initialize();
         }
@@ -140,7 +140,7 @@ namespace CommonLibrary.NetWork.TCP
                 bool verify = CRCTool.DeCodeData(crcValue, tData, 0, tData.Length);
                 if (!verify)
                 {
-                    return new byte[0] { };
+                    return null;
                 }
             }
             return tData;

@@ -283,7 +283,13 @@ namespace CommonLibrary.NetWork.TCP
                         bool verify = CRCTool.DeCodeData(crcValue, nData.RecvData, 0, nData.RecvData.Length);
                         if (!verify)
                         {
+                            lock (_SocketList)
+                            {
+                                _SocketList.Remove(args.SocketAsyncEventArgs.AcceptSocket);
+                            }
                             args.SocketAsyncEventArgs.AcceptSocket.Close();
+                            args.Reset();
+                            EnQueue(args);
                             Interlocked.Decrement(ref _ConnectionCount);
                             Interlocked.Increment(ref _PackageDropCount);
                             return;
@@ -369,7 +375,7 @@ namespace CommonLibrary.NetWork.TCP
         protected void SendProcess(SocketAsyncToken args)
         {
             if (args.SocketAsyncEventArgs.SocketError == SocketError.Success
-                     || args.SocketAsyncEventArgs.BytesTransferred == args.SocketAsyncEventArgs.Count)
+                     && args.SocketAsyncEventArgs.BytesTransferred == args.SocketAsyncEventArgs.Count)
             {
                 args.SocketAsyncEventArgs.SetBuffer(0, 4);
                 if (!args.SocketAsyncEventArgs.AcceptSocket.ReceiveAsync(args.SocketAsyncEventArgs))

@@ -67,11 +67,14 @@ namespace CommonLibrary.NetWork.TCP
         public void Send(byte[] buffer)
         {
             _Socket.Send(buffer);
+            _LastActiveTime = DateTime.Now.Ticks;
         }
 
         public byte[] Receive(int receiveCount)
         {
-            return ReadBytes(_Socket, receiveCount);
+            byte[] buffer = ReadBytes(_Socket, receiveCount);
+            _LastActiveTime = DateTime.Now.Ticks;
+            return buffer;
         }
 
         public TcpIO(string userIP, int port)
@@ -85,7 +88,15 @@ namespace CommonLibrary.NetWork.TCP
 
             InitSocket(_Socket);
 
-            _Socket.Connect(_ServerIP, _ServerPort);
+            try
+            {
+                _Socket.Connect(_ServerIP, _ServerPort);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         /// <summary>

@@ -225,9 +225,9 @@ namespace CommonLibrary.NetWork.UDP
 
                 head.SegmentSum = (byte)((count + Payload - 1) / Payload);
 
-                // The cast to byte happens first, so a count needing more than 255 segments wraps
-                // and can slip past this check.
-                if (head.SegmentSum > NetWorkConst.UDP_MAX_BAG)
+                // The segment count is checked before the cast to byte, so it cannot wrap past
+                // this check.
+                if ((count + Payload - 1) / Payload > NetWorkConst.UDP_MAX_BAG)
                 {
                     throw new Exception("待发送数据过长，超过UDP最大长度");
                 }

@@ -203,7 +203,7 @@ namespace CommonLibrary.NetWork.UDP
             {
                 head.SegmentSum = (byte)((count + sendSize - 1) / sendSize);
 
-                if (head.SegmentSum > NetWorkConst.UDP_MAX_BAG)
+                if ((count + sendSize - 1) / sendSize > NetWorkConst.UDP_MAX_BAG)
                 {
                     throw new Exception("待发送数据过长，超过UDP最大长度");
                 }
@@ -600,6 +600,10 @@ namespace CommonLibrary.NetWork.UDP
                             }
                         }
                     }
+                }
+                else
+                {
+                    RecycleSocketAsyncEventArgs(asyncEvent);
                 }
             }
             catch (Exception e)
