@@ -48,7 +48,7 @@ namespace ZenvaNix.SQLiteDAL
 
         public List<ZenvaNix.Model.SystemAssets> GetListPager(int PageSize, int PageIndex, string strWhere, out int totalCount)
         {
-            List<ZenvaNix.Model.SystemAssets> temlist = new List<ZenvaNix.Model.SystemAssets>();
+            List<ZenvaNix.Model.SystemAssets> list = new List<ZenvaNix.Model.SystemAssets>();
             totalCount = 0;
             StringBuilder innersql = new StringBuilder();
             PrepareTableSqlPager(innersql);
@@ -79,9 +79,9 @@ namespace ZenvaNix.SQLiteDAL
             innersql = null;
             if ((dsList != null) && (dsList.Tables.Count > 0))
             {
-                temlist = ModelMapPager(dsList.Tables[0]);
+                list = ModelMapPager(dsList.Tables[0]);
             }
-            return temlist;
+            return list;
         }
         /// <summary>
         /// 获得数据列表
@@ -171,7 +171,6 @@ namespace ZenvaNix.SQLiteDAL
         /// <param name="ID">ClientID</param>
         public bool Update(int ID, string AssetNo, int DptID, string EmployeeName, string Descriptions)
         {
-            bool resut = false;
             string sql = "update SystemSoftInfo set AssetNo=@AssetNo, DptID=@DptID, EmployeeName=@EmployeeName, Descriptions=@Descriptions where ClientID=@ClientID";
             SQLiteParameter[] parameters = new SQLiteParameter[5];
             parameters[0] = new SQLiteParameter("@AssetNo", System.Data.DbType.String);
@@ -186,15 +185,7 @@ namespace ZenvaNix.SQLiteDAL
             parameters[3].Value = Descriptions;
             parameters[4].Value = ID;
             int rows = ZenvaNix.DBUtility.DbHelperSQLite.ExecuteSql(ZenvaNix.DBUtility.DbHelperSQLite.connectionStringClientinfo, sql, parameters);
-            if (rows > 0)
-            {
-                resut = true;
-            }
-            else
-            {
-                resut = false;
-            }
-            return resut;
+            return rows > 0;
         }
         
         private static ZenvaNix.Model.SystemAssets ModelMap(DataSet ds)
