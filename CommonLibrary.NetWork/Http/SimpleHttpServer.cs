@@ -54,7 +54,7 @@ namespace CommonLibrary.NetWork.Http
         /// </summary>
         private int _LocalPort = 0;
 
-        private int _RecieveTimeout = 3000;
+        private int _ReceiveTimeout = 3000;
         /// <summary>
         /// 接收超时
         /// </summary>
@@ -62,11 +62,11 @@ namespace CommonLibrary.NetWork.Http
         {
             get
             {
-                return _RecieveTimeout;
+                return _ReceiveTimeout;
             }
             set
             {
-                this._RecieveTimeout = value;
+                this._ReceiveTimeout = value;
             }
         }
 
@@ -220,7 +220,7 @@ namespace CommonLibrary.NetWork.Http
             responseHead.HttpVer = requestHead.HttpVer;
             if (IsInsideServerPath(filePath) && File.Exists(filePath))
             {
-                byte[] tRecvBuff = new byte[_FILE_TRANSFER_CELL_SIZE];
+                byte[] tSendBuff = new byte[_FILE_TRANSFER_CELL_SIZE];
                 long tBodySize = new FileInfo(filePath).Length;
                 long tFilebytesToSend = tBodySize;
                 long tSentBytes = 0;
@@ -240,10 +240,10 @@ namespace CommonLibrary.NetWork.Http
                     while (tFilebytesToSend > 0)
                     {
                         tSentBytes = tFilebytesToSend > _FILE_TRANSFER_CELL_SIZE ? _FILE_TRANSFER_CELL_SIZE : tFilebytesToSend;
-                        fs.Read(tRecvBuff, 0, (int)tSentBytes);
+                        fs.Read(tSendBuff, 0, (int)tSentBytes);
 
                         tFilebytesToSend -= tSentBytes;
-                        httpSocket.Send(tRecvBuff, 0, (int)tSentBytes, SocketFlags.None);
+                        httpSocket.Send(tSendBuff, 0, (int)tSentBytes, SocketFlags.None);
                     }
                 }
             }
@@ -290,7 +290,7 @@ namespace CommonLibrary.NetWork.Http
             #region 启动HttpServer
             _HttpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             _HttpSocket.SendTimeout = _SendTimeout;
-            _HttpSocket.ReceiveTimeout = _RecieveTimeout;
+            _HttpSocket.ReceiveTimeout = _ReceiveTimeout;
             _HttpSocket.NoDelay = true;
             EndPoint point = new IPEndPoint(IPAddress.Any, _LocalPort);
             _HttpSocket.Bind(point);

@@ -87,9 +87,9 @@ namespace CommonLibrary.NetWork.TCP
             {
                 try
                 {
-                    bool rbool = SendBuffer(tio, sendBuffer, encrypt);
+                    bool sent = SendBuffer(tio, sendBuffer, encrypt);
                     _TcpPool.CheckIn(tio);
-                    return rbool;
+                    return sent;
                 }
                 catch
                 {

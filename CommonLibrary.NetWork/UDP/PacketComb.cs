@@ -24,7 +24,7 @@ namespace CommonLibrary.NetWork.UDP
         {
             get
             {
-                return (DateTime.Now - _RecvData).TotalSeconds < NetWorkConst.UDP_COMB_PACKET_TIME_OUT;
+                return (DateTime.Now - _RecvTime).TotalSeconds < NetWorkConst.UDP_COMB_PACKET_TIME_OUT;
             }
         }
 
@@ -35,19 +35,19 @@ namespace CommonLibrary.NetWork.UDP
         {
             get
             {
-                return _PaketCount > 0 && _CombMapping == 0xff;
+                return _PacketCount > 0 && _CombMapping == 0xff;
             }
         }
 
         /// <summary>
         /// 包的数量
         /// </summary>
-        private Byte _PaketCount;
+        private Byte _PacketCount;
 
         /// <summary>
         /// 数据包接受时间
         /// </summary>
-        private DateTime _RecvData;
+        private DateTime _RecvTime;
 
         /// <summary>
         /// 组合字典
@@ -62,9 +62,9 @@ namespace CommonLibrary.NetWork.UDP
             PacketNumber = packetNumber;
             Data = data;
 
-            _PaketCount = packetCount;
-            _RecvData = DateTime.Now;
-            _CombMapping = (Byte)(0xff << _PaketCount);
+            _PacketCount = packetCount;
+            _RecvTime = DateTime.Now;
+            _CombMapping = (Byte)(0xff << _PacketCount);
 
             Byte m = (Byte)(1 << packetIndex);
             _CombMapping |= m;
@@ -81,7 +81,7 @@ namespace CommonLibrary.NetWork.UDP
         /// <param name="data">数据</param>
         public void AppendPacket(Byte packetIndex, NetWorkData data)
         {
-            if (packetIndex >= _PaketCount)
+            if (packetIndex >= _PacketCount)
             {
                 return;
             }

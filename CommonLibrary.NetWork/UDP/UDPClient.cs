@@ -245,8 +245,8 @@ namespace CommonLibrary.NetWork.UDP
                 for (byte i = 0; i < head.SegmentSum; i++)
                 {
                     head.SegmentID = i;
-                    int i_count = count - (i * Payload);
-                    int length = i_count > Payload ? Payload : i_count;
+                    int remaining = count - (i * Payload);
+                    int length = remaining > Payload ? Payload : remaining;
                     Buffer.BlockCopy(buffer, offset + i * Payload, buff, NetWorkConst.UDP_HEAD_SIZE, length);
                     if (useCRC)
                     {

@@ -15,7 +15,7 @@ namespace CommonLibrary.NetWork.UDP
         private readonly int _DataPoolCapacity = 0x1000;                    //数据池容量
         private readonly int _WorkThreadCount = Environment.ProcessorCount * 2; //工作线程
         private const int COMB_THREAD_SCAN_SPAN = 10;                       //组包线程扫描时间
-        private int _ReceiveTimeout = 3000;                                 //UDP Recieve 超时时间
+        private int _ReceiveTimeout = 3000;                                 //UDP Receive 超时时间
         private int _SendTimeout = 3000;                                    //UDP Send 超时时间
 
         private readonly int[] _LocalPortList;                              //绑定端口
@@ -224,9 +224,9 @@ namespace CommonLibrary.NetWork.UDP
                 {
                     head.SegmentID = i;
 
-                    int num = count - i * sendSize;
+                    int remaining = count - i * sendSize;
 
-                    int cpSize = num > sendSize ? sendSize : num;
+                    int cpSize = remaining > sendSize ? sendSize : remaining;
 
                     Buffer.BlockCopy(sendBuffer, offset + i * sendSize, sendByteData, NetWorkConst.UDP_HEAD_SIZE, cpSize);
 
@@ -455,7 +455,7 @@ namespace CommonLibrary.NetWork.UDP
                 nData.RelatSocket = serverSocket;
                 while (!serverSocket.ReceiveFromAsync(asyncEvent))
                 {
-                    RecieveProcess(asyncEvent);
+                    ReceiveProcess(asyncEvent);
                     //已交给工作线程、组合包或回收池，下一次接收另取一个
                     asyncEvent = GetSocketAsyncEventArgsFromPool();
                     ((NetWorkData)asyncEvent.UserToken).RelatSocket = serverSocket;
@@ -475,7 +475,7 @@ namespace CommonLibrary.NetWork.UDP
                 {
                     case SocketAsyncOperation.ReceiveFrom:
                         Socket sSocket = ((NetWorkData)e.UserToken).RelatSocket;
-                        RecieveProcess(e);
+                        ReceiveProcess(e);
                         ReceiveThread(sSocket);
                         break;
                     case SocketAsyncOperation.ReceiveMessageFrom:
@@ -493,7 +493,7 @@ namespace CommonLibrary.NetWork.UDP
         /// <summary>
         /// 处理 UDP 数据包来源
         /// </summary>
-        private void RecieveProcess(SocketAsyncEventArgs asyncEvent)
+        private void ReceiveProcess(SocketAsyncEventArgs asyncEvent)
         {
             try
             {
