@@ -72,7 +72,7 @@ namespace CommonLibrary.NetWork.TCP
             byte[] outBuffer = new byte[buffer.Length + TCPHeadConst.TCP_DATA_COUNT_LENGTH + TCPHeadConst.TCP_DATA_OFFSET]; ;
 
             //写入数据长度信息
-            Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length + TCPHeadConst.TCP_DATA_OFFSET), 0, outBuffer, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length + TCPHeadConst.TCP_DATA_OFFSET), 0, outBuffer, 0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
 
             //写入CRC标志信息
             outBuffer[TCPHeadConst.CRC_FLAG_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH] = (byte)(userCRC ? 1 : 0);
@@ -96,7 +96,7 @@ namespace CommonLibrary.NetWork.TCP
         /// </summary>
         public byte[] Recieve()
         {
-            byte[] tempBytes = ReadBytes(this._ClientSocket, 4);
+            byte[] tempBytes = ReadBytes(this._ClientSocket, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
 
             int count = BitConverter.ToInt32(tempBytes, 0);
 

@@ -9,14 +9,6 @@ namespace CommonLibrary.NetWork.TCP
         /// TCP连接池
         /// </summary>
         private TcpPool _TcpPool = null;
-        /// <summary>
-        /// TCP处理数据流的国定头部长度
-        /// </summary>
-        private readonly int TCP_DATA_COUNT_LENGTH = 4;
-
-        private readonly int TCP_DATA_OFFSET = 5;
-        private readonly int CRC_FLAG_OFFSET;
-        private readonly int CRC_VALUE_OFFSET = 1;
 
         /// <summary>
         /// 构造函数
@@ -110,31 +102,31 @@ namespace CommonLibrary.NetWork.TCP
 
         private bool SendBuffer(TcpIO tio, byte[] buffer, bool encrypt)
         {
-            byte[] tempBuffer = new byte[buffer.Length + TCP_DATA_COUNT_LENGTH + TCP_DATA_OFFSET];
-            Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length + TCP_DATA_OFFSET), 0, tempBuffer, 0, 4);
-            tempBuffer[CRC_FLAG_OFFSET + TCP_DATA_COUNT_LENGTH] =
+            byte[] tempBuffer = new byte[buffer.Length + TCPHeadConst.TCP_DATA_COUNT_LENGTH + TCPHeadConst.TCP_DATA_OFFSET];
+            Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length + TCPHeadConst.TCP_DATA_OFFSET), 0, tempBuffer, 0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
+            tempBuffer[TCPHeadConst.CRC_FLAG_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH] =
                     encrypt ? (byte)1 : (byte)0;
             uint crc = 0;
             if (encrypt)
             {
                 crc = CRCTool.EnCodeData(buffer, 0, buffer.Length);
             }
-            Buffer.BlockCopy(BitConverter.GetBytes(crc), 0, tempBuffer, CRC_VALUE_OFFSET + TCP_DATA_COUNT_LENGTH, 4);
-            Buffer.BlockCopy(buffer, 0, tempBuffer, TCP_DATA_OFFSET + TCP_DATA_COUNT_LENGTH, buffer.Length);
+            Buffer.BlockCopy(BitConverter.GetBytes(crc), 0, tempBuffer, TCPHeadConst.CRC_VALUE_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH, 4);
+            Buffer.BlockCopy(buffer, 0, tempBuffer, TCPHeadConst.TCP_DATA_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH, buffer.Length);
             tio.Send(tempBuffer);
             return true;
         }
 
         private byte[] ReceiveBuffer(TcpIO tio)
         {
-            byte[] lengthBuffer = tio.Receive(4);
+            byte[] lengthBuffer = tio.Receive(TCPHeadConst.TCP_DATA_COUNT_LENGTH);
             int length = BitConverter.ToInt32(lengthBuffer, 0);
             byte[] bodyBuffer = tio.Receive(length);
-            byte crcFlag = bodyBuffer[CRC_FLAG_OFFSET];
-            uint crcValue = BitConverter.ToUInt32(bodyBuffer, CRC_VALUE_OFFSET);
+            byte crcFlag = bodyBuffer[TCPHeadConst.CRC_FLAG_OFFSET];
+            uint crcValue = BitConverter.ToUInt32(bodyBuffer, TCPHeadConst.CRC_VALUE_OFFSET);
 
-            byte[] tData = new byte[bodyBuffer.Length - TCP_DATA_OFFSET];
-            Buffer.BlockCopy(bodyBuffer, TCP_DATA_OFFSET, tData, 0, tData.Length);
+            byte[] tData = new byte[bodyBuffer.Length - TCPHeadConst.TCP_DATA_OFFSET];
+            Buffer.BlockCopy(bodyBuffer, TCPHeadConst.TCP_DATA_OFFSET, tData, 0, tData.Length);
             if (crcFlag == (byte)1)
             {
                 bool verify = CRCTool.DeCodeData(crcValue, tData, 0, tData.Length);

@@ -117,7 +117,7 @@ namespace CommonLibrary.NetWork.TCP
                     break;
                 case SocketAsyncOperation.Receive:
                     SocketAsyncToken token = e.UserToken as SocketAsyncToken;
-                    if (e.Count == 4)
+                    if (e.Count == TCPHeadConst.TCP_DATA_COUNT_LENGTH)
                     {
                         ReceiveTcpHead(token);
                     }
@@ -308,7 +308,7 @@ namespace CommonLibrary.NetWork.TCP
                         args.SocketAsyncEventArgs.SetBuffer(0, nData.ReturnData.Length + TCPHeadConst.TCP_DATA_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH);
                         // package length
                         Buffer.BlockCopy(BitConverter.GetBytes(nData.ReturnData.Length + TCPHeadConst.TCP_DATA_OFFSET), 0,
-                                         args.SocketAsyncEventArgs.Buffer, 0, 4);
+                                         args.SocketAsyncEventArgs.Buffer, 0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
                         // crc flag
                         args.SocketAsyncEventArgs.Buffer[TCPHeadConst.CRC_FLAG_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH] =
                             (byte)(_UseCRC ? 1 : 0);
@@ -333,7 +333,7 @@ namespace CommonLibrary.NetWork.TCP
                     }
                     else
                     {
-                        args.SocketAsyncEventArgs.SetBuffer(0, 4);
+                        args.SocketAsyncEventArgs.SetBuffer(0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
                         if (!args.SocketAsyncEventArgs.AcceptSocket.ReceiveAsync(args.SocketAsyncEventArgs))
                         {
                             ReceiveTcpHead(args);
@@ -377,7 +377,7 @@ namespace CommonLibrary.NetWork.TCP
             if (args.SocketAsyncEventArgs.SocketError == SocketError.Success
                      && args.SocketAsyncEventArgs.BytesTransferred == args.SocketAsyncEventArgs.Count)
             {
-                args.SocketAsyncEventArgs.SetBuffer(0, 4);
+                args.SocketAsyncEventArgs.SetBuffer(0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
                 if (!args.SocketAsyncEventArgs.AcceptSocket.ReceiveAsync(args.SocketAsyncEventArgs))
                 {
                     ReceiveTcpHead(args);

@@ -208,16 +208,16 @@ namespace CommonLibrary.NetWork.UDP
                     throw new Exception("待发送数据过长，超过UDP最大长度");
                 }
 
-                head.SetSignsSet(0, 1);
-                head.SetSignsSet(1, 1);
+                head.SetSignsSet((int)SignsBitEnum.SIGN0, 1);
+                head.SetSignsSet((int)SignsBitEnum.SIGN1, 1);
 
                 if (isCRC)
                 {
-                    head.SetSignsSet(2, 1);
+                    head.SetSignsSet((int)SignsBitEnum.SIGN2, 1);
                 }
                 else
                 {
-                    head.SetSignsSet(2, 0);
+                    head.SetSignsSet((int)SignsBitEnum.SIGN2, 0);
                 }
 
                 for (byte i = 0; i < head.SegmentSum; i++)
@@ -245,17 +245,17 @@ namespace CommonLibrary.NetWork.UDP
             {
                 head.SegmentSum = 1;
                 head.SegmentID = 0;
-                head.SetSignsSet(0, 1);
-                head.SetSignsSet(1, 1);
+                head.SetSignsSet((int)SignsBitEnum.SIGN0, 1);
+                head.SetSignsSet((int)SignsBitEnum.SIGN1, 1);
 
                 if (isCRC)
                 {
-                    head.SetSignsSet(2, 1);
+                    head.SetSignsSet((int)SignsBitEnum.SIGN2, 1);
                     head.CrcValue = CRCToolV2.Encrypt(sendBuffer, offset, count);
                 }
                 else
                 {
-                    head.SetSignsSet(2, 0);
+                    head.SetSignsSet((int)SignsBitEnum.SIGN2, 0);
                 }
 
                 head.Write(sendByteData, 0);
@@ -517,7 +517,7 @@ namespace CommonLibrary.NetWork.UDP
 
                     nData.PacketNumber= head.PacketNumber;
 
-                    bool isCRC = head.GetSignsSet(2) == 1;
+                    bool isCRC = head.GetSignsSet((int)SignsBitEnum.SIGN2) == 1;
 
                     if (isCRC)
                     {
