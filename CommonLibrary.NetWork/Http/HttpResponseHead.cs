@@ -30,8 +30,8 @@ namespace CommonLibrary.NetWork.Http
             }
             tResult.AppendFormat("Content-Type: {0}\r\n", this.ContentType);
             tResult.AppendFormat("Content-Length: {0}\r\n", this.ContentLength.ToString());
-            tResult.AppendFormat("Connection: close\r\n", this.ContentLength.ToString());
-            tResult.AppendFormat("Accept-Ranges: bytes\r\n\r\n", this.ContentLength.ToString());
+            tResult.Append("Connection: close\r\n");
+            tResult.Append("Accept-Ranges: bytes\r\n\r\n");
             return tResult.ToString();
         }
     }

@@ -25,7 +25,7 @@ namespace CommonLibrary.NetWork.TCP
             {
                 if (startIndex == buffer.Length)
                 {
-                    Array.Resize(ref buffer, (int)Math.Min((long)count, (long)buffer.Length * 2));
+                    Array.Resize(ref buffer, (int)Math.Min(count, (long)buffer.Length * 2));
                 }
                 recvCount = ns.Receive(buffer, startIndex, Math.Min(leftCount, buffer.Length - startIndex), SocketFlags.None);
                 if (recvCount == 0)
@@ -67,19 +67,19 @@ namespace CommonLibrary.NetWork.TCP
         /// <summary>
         /// 向服务器发送请求
         /// </summary>
-        public void Send(byte[] buffer, bool userCRC)
+        public void Send(byte[] buffer, bool useCRC)
         {
-            byte[] outBuffer = new byte[buffer.Length + TCPHeadConst.TCP_DATA_COUNT_LENGTH + TCPHeadConst.TCP_DATA_OFFSET]; ;
+            byte[] outBuffer = new byte[buffer.Length + TCPHeadConst.TCP_DATA_COUNT_LENGTH + TCPHeadConst.TCP_DATA_OFFSET];
 
             //写入数据长度信息
             Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length + TCPHeadConst.TCP_DATA_OFFSET), 0, outBuffer, 0, TCPHeadConst.TCP_DATA_COUNT_LENGTH);
 
             //写入CRC标志信息
-            outBuffer[TCPHeadConst.CRC_FLAG_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH] = (byte)(userCRC ? 1 : 0);
+            outBuffer[TCPHeadConst.CRC_FLAG_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH] = (byte)(useCRC ? 1 : 0);
 
             UInt32 crcRet = 0;
 
-            if (userCRC)
+            if (useCRC)
             {
                 crcRet = CRCTool.EnCodeData(buffer, 0, buffer.Length);
             }

@@ -127,10 +127,9 @@ namespace CommonLibrary.NetWork.TCP
 
             byte[] tData = new byte[bodyBuffer.Length - TCPHeadConst.TCP_DATA_OFFSET];
             Buffer.BlockCopy(bodyBuffer, TCPHeadConst.TCP_DATA_OFFSET, tData, 0, tData.Length);
-            if (crcFlag == (byte)1)
+            if (crcFlag == 1)
             {
-                bool verify = CRCTool.DeCodeData(crcValue, tData, 0, tData.Length);
-                if (!verify)
+                if (!CRCTool.DeCodeData(crcValue, tData, 0, tData.Length))
                 {
                     return null;
                 }

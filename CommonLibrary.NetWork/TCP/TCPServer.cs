@@ -278,10 +278,9 @@ namespace CommonLibrary.NetWork.TCP
                     nData.RecvData = new byte[args.SocketAsyncEventArgs.Count - TCPHeadConst.TCP_DATA_OFFSET];
                     Buffer.BlockCopy(args.SocketAsyncEventArgs.Buffer, args.SocketAsyncEventArgs.Offset + TCPHeadConst.TCP_DATA_OFFSET,
                                 nData.RecvData, 0, nData.RecvData.Length);
-                    if (crcFlag == (byte)1)
+                    if (crcFlag == 1)
                     {
-                        bool verify = CRCTool.DeCodeData(crcValue, nData.RecvData, 0, nData.RecvData.Length);
-                        if (!verify)
+                        if (!CRCTool.DeCodeData(crcValue, nData.RecvData, 0, nData.RecvData.Length))
                         {
                             lock (_SocketList)
                             {
@@ -302,7 +301,7 @@ namespace CommonLibrary.NetWork.TCP
                     {
                         if (nData.ReturnData.Length > NetWorkConst.TCP_MAX_BYTES)
                         {
-                            throw new Exception(string.Format("the bytes of TCP buffer is more than {0}", NetWorkConst.TCP_MAX_BYTES.ToString()));
+                            throw new Exception(string.Format("the bytes of TCP buffer is more than {0}", NetWorkConst.TCP_MAX_BYTES));
                         }
 
                         args.SocketAsyncEventArgs.SetBuffer(0, nData.ReturnData.Length + TCPHeadConst.TCP_DATA_OFFSET + TCPHeadConst.TCP_DATA_COUNT_LENGTH);

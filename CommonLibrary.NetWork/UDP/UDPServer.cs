@@ -521,8 +521,7 @@ namespace CommonLibrary.NetWork.UDP
 
                     if (isCRC)
                     {
-                        uint crc = head.CrcValue;
-                        if (!CRCToolV2.Decrypt(nData.RecvData, NetWorkConst.UDP_HEAD_SIZE, nData.RecvDataLength - NetWorkConst.UDP_HEAD_SIZE, crc))
+                        if (!CRCToolV2.Decrypt(nData.RecvData, NetWorkConst.UDP_HEAD_SIZE, nData.RecvDataLength - NetWorkConst.UDP_HEAD_SIZE, head.CrcValue))
                         {
                             Interlocked.Increment(ref _UDPRunInfo.ErrorCount);
                             RecycleSocketAsyncEventArgs(asyncEvent);
