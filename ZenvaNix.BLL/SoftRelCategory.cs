@@ -85,9 +85,9 @@ namespace ZenvaNix.BLL
         /// <summary>
         /// Removes every link of one category; the restamp runs once for the whole batch.
         /// </summary>
-        public bool DeleteByCatgory(int CatID)
+        public bool DeleteByCategory(int CatID)
         {
-            bool result = dal.DeleteByCatgory(CatID);
+            bool result = dal.DeleteByCategory(CatID);
             mv.Update();
             return result;
         }
@@ -102,11 +102,11 @@ namespace ZenvaNix.BLL
         /// <summary>
         /// 批量删除数据
         /// </summary>
-        public bool DeleteByCatgoryList(string CatIDList)
+        public bool DeleteByCategoryList(string CatIDList)
         {
             // The id list string is handed to the data layer unchanged; each batch delete triggers
             // one restamp, not one per id.
-            bool result = dal.DeleteByCatgoryList(CatIDList);
+            bool result = dal.DeleteByCategoryList(CatIDList);
             mv.Update();
             return result;
         }

@@ -46,7 +46,7 @@ namespace ZenvaNix.SQLiteDAL
 			return DALHelper.Execute("delete from SoftRelCategory where CatID=@CatID and SoftID=@SoftID", Keys(CatID, SoftID));
 		}
 
-		public bool DeleteByCatgory(int CatID)
+		public bool DeleteByCategory(int CatID)
 		{
 			return DALHelper.Execute("delete from SoftRelCategory where CatID=@CatID", new SQLiteParameter("@CatID", DbType.Int32) { Value = CatID });
 		}
@@ -56,7 +56,7 @@ namespace ZenvaNix.SQLiteDAL
 			return Delete(SoftID);
 		}
 
-		public bool DeleteByCatgoryList(string CatIDList)
+		public bool DeleteByCategoryList(string CatIDList)
 		{
 			return DALHelper.DeleteList("SoftRelCategory", "CatID", CatIDList);
 		}

@@ -54,7 +54,7 @@ namespace ZenvaNix.Web
             string catIdList = sb.ToString().TrimEnd(",".ToCharArray());
             if (softCategory.DeleteList(catIdList))
             {
-                softRelCategory.DeleteByCatgoryList(catIdList);
+                softRelCategory.DeleteByCategoryList(catIdList);
                 Tools.Custom(this.Page, "art.dialog.alert('分类删除成功！',function(){window.location.href = window.location.href;})");
             }
             else

@@ -15,9 +15,9 @@ namespace ZenvaNix.IDAL
         bool Update(ZenvaNix.Model.SoftRelCategory model);
         bool Update(int catid, int sid, int orderno);
         bool Delete(int CatID, int SoftID);
-        bool DeleteByCatgory(int CatID);
+        bool DeleteByCategory(int CatID);
         bool DeleteBySoftware(int SoftID);
-        bool DeleteByCatgoryList(string CatIDList);
+        bool DeleteByCategoryList(string CatIDList);
         bool DeleteBySoftwareList(string SoftIDList);
         ZenvaNix.Model.SoftRelCategory GetModel(int CatID, int SoftID);
         DataSet GetList(string strWhere);
