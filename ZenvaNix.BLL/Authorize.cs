@@ -158,16 +158,16 @@ namespace ZenvaNix.BLL
 					}
 					if(dt.Rows[n]["LastLoginTime"]!=null && dt.Rows[n]["LastLoginTime"].ToString()!="")
 					{
-                        DateTime dt1 = new DateTime();
+                        DateTime time;
                         // The value must be exactly 12 digits in the form yyyyMMddHHmm. For
                         // example, "201403051430" means 5 March 2014 14:30, read as local time.
                         if (DateTime.TryParseExact(dt.Rows[n]["LastLoginTime"].ToString(), "yyyyMMddHHmm",
                         System.Globalization.CultureInfo.CreateSpecificCulture("en-US"),
-                        System.Globalization.DateTimeStyles.AssumeLocal, out dt1))
+                        System.Globalization.DateTimeStyles.AssumeLocal, out time))
                         {
                             // If parsing fails, LastLoginTime keeps its default and no error is
                             // raised.
-                            model.LastLoginTime = dt1;
+                            model.LastLoginTime = time;
                         }
 					}
 					modelList.Add(model);

@@ -130,14 +130,14 @@ namespace ZenvaNix.BLL
 
             // SoftwareXmlFile is appended directly after SiteRoot with trailing separators
             // trimmed, so it must begin with a separator.
-            string siteroot = ConfigurationManager.Instance.GetConfigString("SiteRoot").TrimEnd(new char[] { '/', '\\' })
+            string xmlPath = ConfigurationManager.Instance.GetConfigString("SiteRoot").TrimEnd(new char[] { '/', '\\' })
                 + ZenvaNix.MainVersionService.MainVersion.SoftwareXmlFile;
-            string dir = Path.GetDirectoryName(siteroot);
+            string dir = Path.GetDirectoryName(xmlPath);
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
             // FileMode.Create truncates the old file; Read sharing lets clients keep reading while
             // it is written.
-            using (FileStream fs = new FileStream(siteroot, FileMode.Create, FileAccess.Write, FileShare.Read))
+            using (FileStream fs = new FileStream(xmlPath, FileMode.Create, FileAccess.Write, FileShare.Read))
             {
                 if (fs.CanWrite)
                 {

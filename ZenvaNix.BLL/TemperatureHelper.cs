@@ -11,8 +11,7 @@ namespace ZenvaNix.BLL
         /// </summary>
         public static ZenvaNix.MainVersionService.QueryTemperature.Temperaturerep QueryTemperature(string[] pcidlist)
         {
-            ZenvaNix.MainVersionService.QueryTemperature.Temperaturerep temperaturerep = ZenvaNix.MainVersionService.QueryTemperature.QueryTemp(pcidlist);
-            return temperaturerep;
+            return ZenvaNix.MainVersionService.QueryTemperature.QueryTemp(pcidlist);
         }
     }
 }
