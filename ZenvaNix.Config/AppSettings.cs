@@ -52,13 +52,13 @@ namespace ZenvaNix.Config
         {
             get
             {
-                DateTime _timestamp = DateTime.Now;
+                DateTime timestamp = DateTime.Now;
                 if (!string.IsNullOrEmpty(_TimeStamp))
                 {
                     //yyyyMMddHHmm
-                    DateTime.TryParseExact(_TimeStamp, "yyyyMMddHHmm", new CultureInfo("en-US", false), DateTimeStyles.None, out _timestamp);
+                    DateTime.TryParseExact(_TimeStamp, "yyyyMMddHHmm", new CultureInfo("en-US", false), DateTimeStyles.None, out timestamp);
                 }
-                return _timestamp;
+                return timestamp;
             }
         }
 

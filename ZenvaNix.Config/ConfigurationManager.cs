@@ -75,7 +75,7 @@ namespace ZenvaNix.Config
         /// <param name="path">文件路径</param>
         private AppSettings Get(string path)
         {
-            AppSettings _config = null;
+            AppSettings config = null;
             FileStream fs = null;
             XmlSerializer deserializer = new XmlSerializer(typeof(AppSettings));
             fs = new FileStream(path, FileMode.Open, FileAccess.Read);
@@ -87,14 +87,14 @@ namespace ZenvaNix.Config
             settings.XmlResolver = null;
             try
             {
-                _config = (AppSettings)deserializer.Deserialize(XmlReader.Create(fs, settings));
+                config = (AppSettings)deserializer.Deserialize(XmlReader.Create(fs, settings));
             }
             finally
             {
                 fs.Close();
             }
 
-            return _config;
+            return config;
         }       
 
         /// <summary>
@@ -113,7 +113,6 @@ namespace ZenvaNix.Config
             // a truncated file.
             fs = new FileStream(path, FileMode.Create,FileAccess.Write);
             serializer.Serialize(fs, configList);
-            configList = null;
             fs.Close();
         }
 
@@ -137,23 +136,23 @@ namespace ZenvaNix.Config
         }
 
         /// <summary>
-        /// 陪合并配置文件
+        /// 合并配置文件
         /// </summary>
         public void MergeWebConfig()
         {
-            AppSettings _configlist = GetWebConfig();
-            AppSettings _updatelist = Get(webconfigupdatepath);            
+            AppSettings configlist = GetWebConfig();
+            AppSettings updatelist = Get(webconfigupdatepath);            
 
             // Applied only when the update timestamp is strictly later; an equal timestamp leaves
             // the file untouched. An empty or unparsable timestamp counts as the current time, so
             // such files compare unpredictably.
-            if (_configlist.Version<_updatelist.Version)
+            if (configlist.Version<updatelist.Version)
             {
-                UpdateAppSettings(_updatelist, _configlist);
-                _webconfig = _configlist;
+                UpdateAppSettings(updatelist, configlist);
+                _webconfig = configlist;
                 // Stamps the merged settings with the update's version, so the same update file is
                 // not applied again on the next merge.
-                _webconfig.UpdateVersion(_updatelist.Version);
+                _webconfig.UpdateVersion(updatelist.Version);
                 Set(webconfigpath, _webconfig);
             }
 
@@ -195,14 +194,14 @@ namespace ZenvaNix.Config
         public bool GetConfigBool(string key)
         {
             bool r = false;
-            string configistr = GetConfigString(key);
-            if (configistr != null && string.Empty != configistr)
+            string configstr = GetConfigString(key);
+            if (configstr != null && string.Empty != configstr)
             {
                 try
                 {
                     // bool.Parse accepts only "True"/"False", in any case and with surrounding
                     // spaces; anything else yields false.
-                    r = bool.Parse(configistr);
+                    r = bool.Parse(configstr);
                 }
                 catch (FormatException) { }
             }
@@ -212,15 +211,15 @@ namespace ZenvaNix.Config
         public decimal GetConfigDecimal(string key)
         {
             decimal r = 0;
-            string configistr = GetConfigString(key);
-            if (configistr != null && string.Empty != configistr)
+            string configstr = GetConfigString(key);
+            if (configstr != null && string.Empty != configstr)
             {
                 try
                 {
                     // Parsed with the current culture, so the decimal separator depends on the
                     // thread's culture. Values out of range throw OverflowException, which is not
                     // caught.
-                    r = decimal.Parse(configistr);
+                    r = decimal.Parse(configstr);
                 }
                 catch (FormatException) { }
             }
@@ -230,14 +229,14 @@ namespace ZenvaNix.Config
         public int GetConfigInt(string key)
         {
             int r = 0;
-            string configistr = GetConfigString(key);
-            if (configistr != null && string.Empty != configistr)
+            string configstr = GetConfigString(key);
+            if (configstr != null && string.Empty != configstr)
             {
                 try
                 {
                     // A value outside the int range throws OverflowException, which is not caught;
                     // text that is not a number yields 0.
-                    r = int.Parse(configistr);
+                    r = int.Parse(configstr);
                 }
                 catch (FormatException) { }
             }
