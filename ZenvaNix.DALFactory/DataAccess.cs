@@ -6,12 +6,12 @@ namespace ZenvaNix.DALFactory
 	public sealed class  DataAccess
 	{
 
-		public static object CreateObject(string AssemblyPath,string  ClassNamespace)
+		public static object CreateObject(string AssemblyPath,string  ClassName)
 		{
             // Instances are cached by full class name in the application cache, so every caller in
             // the process shares one instance per class until the cache drops it.
-            object objType = DataCache.GetCache(ClassNamespace);
-			if (objType == null)
+            object instance = DataCache.GetCache(ClassName);
+			if (instance == null)
 			{
 				// Any failure to load the assembly or create the instance is swallowed. The method
 				// then returns null and caches nothing, so the next call tries again.
@@ -19,90 +19,79 @@ namespace ZenvaNix.DALFactory
 				{
 					// CreateInstance returns null when the type is not found. A null value cannot
 					// be inserted into the cache, so that case also ends in the catch.
-					objType= Assembly.Load(AssemblyPath).CreateInstance(ClassNamespace);
-					DataCache.SetCache(ClassNamespace,objType);
+					instance= Assembly.Load(AssemblyPath).CreateInstance(ClassName);
+					DataCache.SetCache(ClassName,instance);
 				}
 				catch
 				{ }
 			}
-             return objType;
+             return instance;
 		}
 
         public static IAuthorize CreateAuthorize()
         {
             // The configured name is both the assembly to load and the namespace prefix. For
             // example, "A.B" loads assembly "A.B" and creates "A.B.Authorize".
-            string ClassNamespace = AssemblyPath + ".Authorize";
-            object objType = CreateObject(AssemblyPath, ClassNamespace);
+            string ClassName = AssemblyPath + ".Authorize";
             // Casting null gives null, so callers receive null rather than an exception when
             // creation failed.
-            return (IAuthorize)objType;
+            return (IAuthorize)CreateObject(AssemblyPath, ClassName);
         }
 		#region ISystemDevice
 		public static  ISystemDevice CreateSystemDevice()
 		{
-			string ClassNamespace = AssemblyPath + ".SystemDevice";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISystemDevice)objType; 
+			string ClassName = AssemblyPath + ".SystemDevice";
+			return (ISystemDevice)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 			#region ISystemDeviceDetail
 			public static  ISystemDeviceDetail CreateSystemDeviceDetail()
 		{
-			string ClassNamespace = AssemblyPath + ".SystemDeviceDetail";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISystemDeviceDetail)objType; 
+			string ClassName = AssemblyPath + ".SystemDeviceDetail";
+			return (ISystemDeviceDetail)CreateObject(AssemblyPath, ClassName); 
 		}
 			#endregion
 				#region ISystemDeviceNonPRIVETIX
 		public static  ISystemDeviceNonPRIVETIX CreateSystemDeviceNonPRIVETIX()
 		{
-			string ClassNamespace = AssemblyPath + ".SystemDeviceNonPRIVETIX";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISystemDeviceNonPRIVETIX)objType; 
+			string ClassName = AssemblyPath + ".SystemDeviceNonPRIVETIX";
+			return (ISystemDeviceNonPRIVETIX)CreateObject(AssemblyPath, ClassName); 
 		}
 				#endregion
 		#region ISystemAssets
 		public static  ISystemAssets CreateSystemAssets()
 		{
-			string ClassNamespace = AssemblyPath + ".SystemAssets";
-            object objType = CreateObject(AssemblyPath, ClassNamespace);
-			return (ISystemAssets)objType; 
+			string ClassName = AssemblyPath + ".SystemAssets";
+            return (ISystemAssets)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 		#region ISystemAssetsDetail
 		public static  ISystemAssetsDetail CreateSystemAssetsDetail()
 		{
-			string ClassNamespace = AssemblyPath + ".SystemAssetsDetail";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISystemAssetsDetail)objType; 
+			string ClassName = AssemblyPath + ".SystemAssetsDetail";
+			return (ISystemAssetsDetail)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 		#region IDepartment
 		public static IDepartment CreateDepartment()
 		{
-			string ClassNamespace = AssemblyPath + ".Department";
-			object objType  = CreateObject(AssemblyPath,ClassNamespace);
-			return (IDepartment)objType;
+			string ClassName = AssemblyPath + ".Department";
+			return (IDepartment)CreateObject(AssemblyPath, ClassName);
 		}
 		#endregion
 		#region IClientDevices
 		public static IClientDevices CreateClientDevices()
 		{
-			string ClassNamespace = AssemblyPath + ".ClientDevices";
-            object objType = CreateObject(AssemblyPath, ClassNamespace);
-
-			return (IClientDevices)objType;
+			string ClassName = AssemblyPath + ".ClientDevices";
+            return (IClientDevices)CreateObject(AssemblyPath, ClassName);
 
 		}
 		#endregion
         #region IDeviceHwIDs
         public static IDeviceHwIDs CreateDeviceHwIDs()
         {
-            string ClassNamespace = AssemblyPath + ".DeviceHwIDs";
-            object objType = CreateObject(AssemblyPath, ClassNamespace);
-
-            return (IDeviceHwIDs)objType;
+            string ClassName = AssemblyPath + ".DeviceHwIDs";
+            return (IDeviceHwIDs)CreateObject(AssemblyPath, ClassName);
 
         }
         #endregion
@@ -110,50 +99,44 @@ namespace ZenvaNix.DALFactory
 		#region IDevices
 		public static IDevices CreateDevices()
 		{
-			string ClassNamespace = AssemblyPath + ".Devices";
-			object objType  = CreateObject(AssemblyPath,ClassNamespace);
-			return (IDevices)objType;
+			string ClassName = AssemblyPath + ".Devices";
+			return (IDevices)CreateObject(AssemblyPath, ClassName);
 		}
 		#endregion
 
 		#region ISystemSoftInfo
 		public static  ISystemSoftInfo CreateSystemSoftInfo()
 		{
-			string ClassNamespace = AssemblyPath + ".SystemSoftInfo";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISystemSoftInfo)objType; 
+			string ClassName = AssemblyPath + ".SystemSoftInfo";
+			return (ISystemSoftInfo)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 		#region IMainVersion
 		public static  IMainVersion CreateMainVersion()
 		{
-			string ClassNamespace = AssemblyPath + ".MainVersion";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (IMainVersion)objType; 
+			string ClassName = AssemblyPath + ".MainVersion";
+			return (IMainVersion)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 		#region ISoftCategory
 		public static  ISoftCategory CreateSoftCategory()
 		{
-			string ClassNamespace = AssemblyPath + ".SoftCategory";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISoftCategory)objType; 
+			string ClassName = AssemblyPath + ".SoftCategory";
+			return (ISoftCategory)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 		#region ISoftRelCategory
 		public static  ISoftRelCategory CreateSoftRelCategory()
 		{
-			string ClassNamespace = AssemblyPath + ".SoftRelCategory";
-			object objType =CreateObject(AssemblyPath,ClassNamespace);
-			return (ISoftRelCategory)objType; 
+			string ClassName = AssemblyPath + ".SoftRelCategory";
+			return (ISoftRelCategory)CreateObject(AssemblyPath, ClassName); 
 		}
 		#endregion
 		#region ISoftware
         public static ISoftware CreateSoftware()
 		{
-			string ClassNamespace = AssemblyPath + ".Software";
-			object objType  = CreateObject(AssemblyPath,ClassNamespace);
-			return (ISoftware)objType;
+			string ClassName = AssemblyPath + ".Software";
+			return (ISoftware)CreateObject(AssemblyPath, ClassName);
 		}
 		#endregion
 		/// <summary>

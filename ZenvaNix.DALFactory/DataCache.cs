@@ -9,7 +9,7 @@ namespace ZenvaNix.DALFactory
 	{
 		#region (公用)读取当前进程应用程序缓存
 		public static object GetCache(string CacheKey)
-		{Cache objCache=HttpRuntime.Cache;return objCache[CacheKey];}
+		{return HttpRuntime.Cache[CacheKey];}
 		#endregion
 
 		#region (公用)设置当前进程应用程序缓存
@@ -17,7 +17,7 @@ namespace ZenvaNix.DALFactory
 		/// Insert replaces any entry with the same key and sets no expiration.
 		/// </summary>
 		public static void SetCache(string CacheKey, object objObject)
-		{Cache objCache=HttpRuntime.Cache;objCache.Insert(CacheKey,objObject);}
+		{HttpRuntime.Cache.Insert(CacheKey,objObject);}
 		#endregion
 	}
 }
