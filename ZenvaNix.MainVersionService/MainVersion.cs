@@ -24,14 +24,14 @@ namespace ZenvaNix.MainVersionService
         { 
             string ip = ConfigurationManager.Instance.GetConfigString("RemoteIP");
             int port = ConfigurationManager.Instance.GetConfigInt("RemotePort");
-            string rbUrl = ConfigurationManager.Instance.GetConfigString("httpUrl");
+            string httpUrl = ConfigurationManager.Instance.GetConfigString("httpUrl");
 
-            string url = rbUrl.TrimEnd('/', '\\') + SoftwareXmlFile;
+            string url = httpUrl.TrimEnd('/', '\\') + SoftwareXmlFile;
 
             IPAddress addr = IPAddress.Parse(ip);
             IPEndPoint remoteEP = new IPEndPoint(addr, port);
 
-            using (UDPClient m_Client = new UDPClient())
+            using (UDPClient client = new UDPClient())
             {
                 // The release time must be a plain unsigned decimal; any other text makes ulong.Parse
                 // throw before anything is sent.
@@ -39,7 +39,7 @@ namespace ZenvaNix.MainVersionService
                 VersionStruct vs = new VersionStruct(time, new SStr(url));
 
                 byte[] sendData = vs.ToBytes();
-                m_Client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
+                client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
             }
 
         }
@@ -65,7 +65,7 @@ namespace ZenvaNix.MainVersionService
             public VersionStruct(ulong version, SStr url)
             {
                 m_header = new SCmdHeader(0xEB, 0x00);
-                m_servertype = (byte)1;
+                m_servertype = 1;
                 m_version = version;
                 m_xmlurl = url;
 

@@ -27,18 +27,18 @@ namespace ZenvaNix.MainVersionService
             IPAddress addr = IPAddress.Parse(ip);
             IPEndPoint remoteEP = new IPEndPoint(addr, port);
 
-            using (UDPClient m_Client = new UDPClient())
+            using (UDPClient client = new UDPClient())
             {
                 Temperaturereq tp = new Temperaturereq(pcidlist);
                 byte[] sendData = tp.ToBytes();
-                m_Client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
+                client.SendTo(remoteEP, sendData, 0, sendData.Length, true);
 
 
                 byte[] recvData;
                 EndPoint clientFrom;
 
                 // Any datagram received is parsed without checking its sender or command id.
-                if (m_Client.Receive(31000, out recvData, out clientFrom))
+                if (client.Receive(31000, out recvData, out clientFrom))
                     tr = Temperaturerep.Parse(recvData, 0);
             }
             return tr;
@@ -91,7 +91,7 @@ namespace ZenvaNix.MainVersionService
         public struct Temperaturerep
         {
             SCmdHeader m_header;
-            int m_picdcount;
+            int m_pcidcount;
             List<Temperature> m_Temparr;
 
             public SCmdHeader Header
@@ -99,9 +99,9 @@ namespace ZenvaNix.MainVersionService
                 get { return m_header; }
             }
 
-            public int Picdcount
+            public int Pcidcount
             {
-                get { return m_picdcount; }
+                get { return m_pcidcount; }
             }
 
             public List<Temperature> Temparr
@@ -125,7 +125,7 @@ namespace ZenvaNix.MainVersionService
                     // starts after where the count would be.
                     if (data.Length >= countIndex + 4)
                     {
-                        ret.m_picdcount = BitConverter.ToInt32(data, countIndex);
+                        ret.m_pcidcount = BitConverter.ToInt32(data, countIndex);
                     }
 
                     ret.m_Temparr = new List<Temperature>();
@@ -152,7 +152,7 @@ namespace ZenvaNix.MainVersionService
             float m_HDDtemp;//硬盘温度
             float m_Displaytemp;//显示设备温度
             float m_cpufan;//ＣＰＵ风扇转速
-            SStr m_pcidarr;//PCID
+            SStr m_pcid;//PCID
 
             public float Cputemp
             {
@@ -179,9 +179,9 @@ namespace ZenvaNix.MainVersionService
                 get { return m_cpufan; }
             }
 
-            public SStr Pcidarr
+            public SStr Pcid
             {
-                get { return m_pcidarr; }
+                get { return m_pcid; }
             }
 
             /// <summary>
@@ -201,9 +201,9 @@ namespace ZenvaNix.MainVersionService
                 ret.AddRange(BitConverter.GetBytes(m_Displaytemp));
                 ret.AddRange(BitConverter.GetBytes(m_cpufan));
                 // A record whose id failed to parse encodes as the 20 float bytes alone.
-                if (m_pcidarr.ByteLength > 0)
+                if (m_pcid.ByteLength > 0)
                 {
-                    ret.AddRange(m_pcidarr.ToBytes());
+                    ret.AddRange(m_pcid.ToBytes());
                 }
                 return ret.ToArray();
             }
@@ -222,7 +222,7 @@ namespace ZenvaNix.MainVersionService
                     temp.m_HDDtemp = BitConverter.ToSingle(data, startIndex + 8);
                     temp.m_Displaytemp = BitConverter.ToSingle(data, startIndex + 12);
                     temp.m_cpufan = BitConverter.ToSingle(data, startIndex + 16);
-                    temp.m_pcidarr = SStr.Parse(data, startIndex + 20);
+                    temp.m_pcid = SStr.Parse(data, startIndex + 20);
                 }
 
 

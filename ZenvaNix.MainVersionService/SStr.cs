@@ -80,7 +80,7 @@ namespace ZenvaNix.MainVersionService
                 {
                     temp.m_uLength = length;
 
-                    byte[] newdata = new byte[(int)temp.m_uLength];
+                    byte[] newdata = new byte[temp.m_uLength];
                     for (int i = 0; i < newdata.Length; i++)
                     {
                         newdata[i] = data[startIndex + 2 + i];

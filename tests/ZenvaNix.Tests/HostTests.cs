@@ -63,8 +63,8 @@ namespace ZenvaNix.Tests
             File.WriteAllText(host.TemperatureFile, "pc-1 45.5 40 35 50 1800\npc-2 72 61 56 81 2400\n");
             QueryTemperature.Temperaturerep rep = BLL.TemperatureHelper.QueryTemperature(new[] { "pc-2", "pc-9" });
             Assert.Equal(0xEC, rep.Header.CCmdId);
-            Assert.Equal(2, rep.Picdcount);
-            Assert.Equal(new[] { "pc-2", "pc-9" }, rep.Temparr.ConvertAll(t => t.Pcidarr.ToString()).ToArray());
+            Assert.Equal(2, rep.Pcidcount);
+            Assert.Equal(new[] { "pc-2", "pc-9" }, rep.Temparr.ConvertAll(t => t.Pcid.ToString()).ToArray());
             Assert.Equal(new[] { 72f, 61f, 56f, 81f, 2400f },
                 new[] { rep.Temparr[0].Cputemp, rep.Temparr[0].MainBoardtemp, rep.Temparr[0].HDDtemp, rep.Temparr[0].Displaytemp, rep.Temparr[0].Cpufan });
             Assert.Equal(0f, rep.Temparr[1].Cputemp);
@@ -95,15 +95,15 @@ namespace ZenvaNix.Tests
             }
             QueryTemperature.Temperaturerep rep = QueryTemperature.Temperaturerep.Parse(reply.ToArray(), 0);
             Assert.Equal(2, rep.Temparr.Count);
-            Assert.Equal("pc-bb", rep.Temparr[1].Pcidarr.ToString());
+            Assert.Equal("pc-bb", rep.Temparr[1].Pcid.ToString());
             Assert.Equal(6.5f, rep.Temparr[1].Cputemp);
             Assert.Equal(9f, rep.Temparr[0].Cpufan);
 
             QueryTemperature.Temperaturerep headerOnly = QueryTemperature.Temperaturerep.Parse(new byte[] { 0xEC, 0x00 }, 0);
-            Assert.Equal(0, headerOnly.Picdcount);
+            Assert.Equal(0, headerOnly.Pcidcount);
             Assert.Empty(headerOnly.Temparr);
             QueryTemperature.Temperaturerep truncated = QueryTemperature.Temperaturerep.Parse(reply.GetRange(0, 6 + 10).ToArray(), 0);
-            Assert.Equal(2, truncated.Picdcount);
+            Assert.Equal(2, truncated.Pcidcount);
             Assert.Equal(0f, Assert.Single(truncated.Temparr).Cputemp);
         }
 
