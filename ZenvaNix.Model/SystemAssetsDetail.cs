@@ -95,7 +95,7 @@ namespace ZenvaNix.Model
         /// Copies one of the four per-machine temperatures into model.DeviceTemp, chosen by
         /// ClassGUID. A model with any other class is left unchanged. model must not be null.
         /// </summary>
-        public static void SetTemp(SystemAssetsDetail model, float cpuTmp, float mainboardTmp, float hardiskTmp, float graphcardTmp)
+        public static void SetTemp(SystemAssetsDetail model, float cpuTmp, float mainboardTmp, float harddiskTmp, float graphcardTmp)
         {
             switch (model.ClassGUID)
             {
@@ -106,7 +106,7 @@ namespace ZenvaNix.Model
                     model.DeviceTemp = mainboardTmp;
                     break;
                 case "{4D36E967-E325-11CE-BFC1-08002BE10318}":
-                    model.DeviceTemp = hardiskTmp;
+                    model.DeviceTemp = harddiskTmp;
                     break;
                 case "{4D36E968-E325-11CE-BFC1-08002BE10318}":
                     model.DeviceTemp = graphcardTmp;
