@@ -8,7 +8,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-WEBROOT=${WEBROOT:-$PWD/008_ZenvaNixWeb/src}
+WEBROOT=${WEBROOT:-$PWD/ZenvaNix.Web}
 RUN_DIR=${RUN_DIR:-$PWD/run}
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1))}
@@ -40,7 +40,7 @@ http {
         listen 127.0.0.1:$PORT;
         root $WEBROOT;
         index Login.aspx;
-        location ~* ^/(App_Data|bin|config)/ { deny all; }
+        location ~* ^/(App_Data|bin|config|obj)/ { deny all; }
         location ~* \.(aspx|axd)$ {
             fastcgi_pass 127.0.0.1:$FCGI_PORT;
             include /etc/nginx/fastcgi_params;

@@ -20,7 +20,7 @@ namespace ZenvaNix.Tests
         public SiteFixture()
         {
             TestEnv.Init();
-            string source = Path.Combine(Repo, "008_ZenvaNixWeb", "src");
+            string source = Path.Combine(Repo, "ZenvaNix.Web");
             foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             {
                 string relative = file.Substring(source.Length + 1);
