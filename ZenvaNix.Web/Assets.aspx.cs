@@ -24,7 +24,7 @@ namespace ZenvaNix.Web
                     ShowResult2Login("请先登录！");
                     return;
                 }
-                BindCategoryList();
+                BindDepartmentList();
                 string sid = Request.QueryString["cid"];
                 if (!string.IsNullOrEmpty(sid))
                 {
@@ -83,7 +83,7 @@ namespace ZenvaNix.Web
             txtDescriptions.Text = model.Descriptions;
         }
 
-        private void BindCategoryList()
+        private void BindDepartmentList()
         {
             List<Department> list = department.GetModelList(string.Empty);
             ddlDepartment.Items.Clear();
@@ -102,13 +102,12 @@ namespace ZenvaNix.Web
             int dptid = 0;
             if (ddlDepartment.SelectedIndex >= 0)
             {
-                string dppvalue = ddlDepartment.SelectedValue;
-                int.TryParse(dppvalue, out dptid);
+                string dptvalue = ddlDepartment.SelectedValue;
+                int.TryParse(dptvalue, out dptid);
             }
-            bool SucceedFilter = systemassets.Update(clientid, assetno, dptid, empname, descriptions);
-            if (SucceedFilter)
+            if (systemassets.Update(clientid, assetno, dptid, empname, descriptions))
             {
-                SuccedClose();
+                SucceedClose();
             }
             else
             {
@@ -130,7 +129,7 @@ namespace ZenvaNix.Web
             Common.Tools.Custom(this.Page, "art.dialog({ title: '提示', content: '" + msg + "', lock:true, ok: function() { return true; } });");
         }
 
-        private void SuccedClose()
+        private void SucceedClose()
         {
             ControlsEnabled(false);
             Common.Tools.Custom(this.Page, "window.top.location.href=window.top.location.href;");

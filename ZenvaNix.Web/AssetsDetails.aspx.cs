@@ -17,7 +17,7 @@ namespace ZenvaNix.Web
         BLL.Department dp = new BLL.Department();
         BLL.SystemAssetsDetail sdd = new BLL.SystemAssetsDetail();
         private int id;
-        private long longUpdateVar;
+        private long updateVer;
         private string temp = string.Empty;
 
         protected void Page_Load(object sender, EventArgs e)
@@ -28,7 +28,7 @@ namespace ZenvaNix.Web
                 string suv = Request.QueryString["uv"];
                 temp = Request.QueryString["tmp"];
                 if (!string.IsNullOrEmpty(scid) && int.TryParse(scid, out id)
-                    && !string.IsNullOrEmpty(suv) && long.TryParse(suv, out longUpdateVar))
+                    && !string.IsNullOrEmpty(suv) && long.TryParse(suv, out updateVer))
                 {
                     ShowSummary();
                     BindData();
@@ -38,7 +38,7 @@ namespace ZenvaNix.Web
 
         private void BindData()
         {
-            List<SystemAssetsDetail> list = sdd.GetList(id, longUpdateVar);
+            List<SystemAssetsDetail> list = sdd.GetList(id, updateVer);
             if (!string.IsNullOrEmpty(temp))
             {
                 string[] temps = temp.Split(new char[] { '|' });

@@ -23,12 +23,12 @@ namespace ZenvaNix.Web
 
         private void InitSummaryDesc()
         {
-            int all = 0;
-            int bug = 0;
-            sysDevice.GetSummaryDesc(out all, out bug);
+            int total = 0;
+            int abnormal = 0;
+            sysDevice.GetSummaryDesc(out total, out abnormal);
 
             Label lblInfo = Master.Master.FindControl("cphMain").FindControl("lblInfo") as Label;
-            lblInfo.Text = string.Format("共 <b>{0}</b> 台终端计算机，其中 <b>{1}</b> 台计算机驱动有异常。", all, bug);
+            lblInfo.Text = string.Format("共 <b>{0}</b> 台终端计算机，其中 <b>{1}</b> 台计算机驱动有异常。", total, abnormal);
         }
 
         protected void btnQuery_Click(object sender, EventArgs e)

@@ -14,7 +14,7 @@ namespace ZenvaNix.Web
             if (obj != null)
             {
                 Authorize user = obj as Authorize;
-                lblNikeName.Text = user.NickName;
+                lblNickName.Text = user.NickName;
             }
             else
             {

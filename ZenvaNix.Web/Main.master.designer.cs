@@ -5,7 +5,7 @@ namespace ZenvaNix.Web
         protected global::System.Web.UI.WebControls.ContentPlaceHolder cphHead;
         protected global::System.Web.UI.HtmlControls.HtmlForm frmMaster;
         protected global::System.Web.UI.WebControls.ContentPlaceHolder cphMenu;
-        protected global::System.Web.UI.WebControls.Label lblNikeName;
+        protected global::System.Web.UI.WebControls.Label lblNickName;
         protected global::System.Web.UI.WebControls.Button btnExit;
         protected global::System.Web.UI.WebControls.ContentPlaceHolder cphMain;
     }
