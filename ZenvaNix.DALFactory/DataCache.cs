@@ -1,4 +1,4 @@
-using System;using System.Web;using System.Web.Caching;
+using System;using System.Web;
 namespace ZenvaNix.DALFactory
 {
 	/// <summary>
